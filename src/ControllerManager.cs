@@ -162,7 +162,7 @@ public class ControllerManager : MonoBehaviour
 				}
 			}
 			else if(cInput.GetKeyDown(InputEnum.P1KEY_CANCEL.ToString())) {
-				mSceneInteractables.mQuitScreenButtons[mSceneInteractables.mQuitScreenIndex].OnHover(false);
+				if(mSceneInteractables.mQuitScreenIndex != -1) mSceneInteractables.mQuitScreenButtons[mSceneInteractables.mQuitScreenIndex].OnHover(false);
 				mSceneInteractables.mQuitScreenButtons[1].gameObject.SendMessage("OnClick");
 			}
 		}
@@ -527,7 +527,7 @@ public class ControllerManager : MonoBehaviour
 			}
 			mSceneInteractables.mVSConfigurationScreenButtons[mSceneInteractables.mVSConfigurationScreenIndex].OnHover(true);
 		}
-		else if(cInput.GetKeyDown(InputEnum.P1KEY_ACCEPT.ToString())) {
+		else if(cInput.GetKeyDown(InputEnum.P1KEY_ACCEPT.ToString()) && mSceneInteractables.mVSConfigurationScreenIndex != -1) {
 			mSceneInteractables.mVSConfigurationScreenButtons[mSceneInteractables.mVSConfigurationScreenIndex].gameObject.SendMessage("OnClick");
 		}
 		else if(cInput.GetKeyDown(InputEnum.P1KEY_CANCEL.ToString())) {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-public class Item {
+public class Item : UnityEngine.Object {
 	public string			mUID = string.Empty;
 	public ItemType			mItemType = ItemType.None;
 	public string			mName = "BROKENITEM";

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class LocalizationManager : MonoBehaviour 
+public class LocalizationManager : Localization
 {	
 	// Where am I?
 	public LocalizationRegion mCurrentLanguage;

@@ -11,7 +11,7 @@ public class MathUtilities {
 		if (result < upperExclude && result > 0) {
 			result += UnityEngine.Random.Range(upperExclude - result, upperBound - upperExclude);
 		} else if (result > lowerExclude && result < 0) {
-			result += UnityEngine.Random.Range(lowerBound - upperExclude, lowerExclude - result);
+			result += UnityEngine.Random.Range(lowerBound - lowerExclude, lowerExclude - result);
 		}
 		
 		return result;

@@ -334,11 +334,11 @@ public class Player : MonoBehaviour
                     {
                         final += mAgility;
                     }
-                    else if (item.mSwapBonus.Equals("ADDSTRITOINT"))
+                    else if (item.mSwapBonus.Equals("ADDSTRTOINT"))
                     {
                         final += mStrength;
                     }
-                    else if (item.mSwapBonus.Equals("ADDVITITOINT"))
+                    else if (item.mSwapBonus.Equals("ADDVITTOINT"))
                     {
                         final += mVitality;
                     }
@@ -1160,6 +1160,7 @@ public class Player : MonoBehaviour
 
         mChestText.GetComponent<UILabel>().text = mChest + "/" + maxChest;
 
+        if (mToScore != mScore.score) SetScoreAdds(mCurrentTextScore, mScore.score);
         if (mCurrentScoreTime > 0)
         {
             mCurrentScoreTime -= Time.deltaTime;
@@ -1282,18 +1283,18 @@ public class Player : MonoBehaviour
 
         GameObject txt = Instantiate(Grid.GetInstance().mDamageTextPrefab) as GameObject;
 
-        Vector3 temp = inOriginalObject.transform.localPosition;
-        temp.z = -400f;
+        Vector3 tempPosition = inOriginalObject.transform.localPosition;
+        tempPosition.z = -400f;
         txt.transform.parent = inOriginalObject.gameObject.transform.parent;
         txt.transform.localScale = new Vector3(40f, 40f, 1f);
-        txt.transform.localPosition = temp;
+        txt.transform.localPosition = tempPosition;
 
         iTween.MoveTo(
                       txt,
                       iTween.Hash(
                                   new System.Object[]
                     {
-                        "y", temp.y - 30f,
+                        "y", tempPosition.y - 30f,
                         "time", 2.0f,
                         "isLocal", true,
                         "easetype", iTween.EaseType.easeOutSine
@@ -1550,7 +1551,7 @@ public class Player : MonoBehaviour
 
                 h = (int)(h * mult);
 
-                if (mHeroData.mSkill != null && mHeroData.mSkill.mSkillType == SkillType.HealBonus)
+                if (mHeroData.mSkill != null && mHeroData.mSkill.mSkillType == SkillType.AdditionalHealing)
                 {
                     h = (int)(h * 1.25f);
                 }

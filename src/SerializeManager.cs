@@ -264,6 +264,7 @@ public class SerializeManager : MonoBehaviour
             DungeonSaveData aDungeonSaveData = new DungeonSaveData();
 		    aDungeonSaveData.dungeonProgress = anDungeonController.mCurrentEnemyIndex;
 		    aDungeonSaveData.lastPlayerPosition = anDungeonController.mLastPlayerPosition;
+		    aDungeonSaveData.dungeonDifficulty = anDungeonController.mDungeonDifficulty;
 
             for( int i = 0; i < anDungeonController.mEnemyUIDs.Count; i++ ) {
 		        aDungeonSaveData.dungeonMonsterUIDs.Add(anDungeonController.mEnemyUIDs[i]);

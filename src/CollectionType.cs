@@ -1,0 +1,10 @@
+public enum CollectionType
+{
+	Character,
+	NPC,
+	Boss,
+	Monster,
+	Equipment,
+	Item,
+	Audio
+}

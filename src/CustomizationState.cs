@@ -1,0 +1,7 @@
+public enum CustomizationState
+{
+	CharacterSelect,
+	RegionSelect,
+	ShopView,
+	Confirmation
+}

@@ -1,0 +1,6 @@
+public enum EncounterEventType
+{
+	Enemy,
+	NPC,
+	Building
+}

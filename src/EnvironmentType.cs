@@ -1,0 +1,14 @@
+public enum EnvironmentType
+{
+	Forest,
+	Cave,
+	Sea,
+	Castle,
+	Desert,
+	Geartown,
+	Ghosthouse,
+	Snowmountain,
+	Tokyo,
+	Volcano,
+	Dungeon
+}

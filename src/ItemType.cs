@@ -1,0 +1,6 @@
+public enum ItemType
+{
+	Useable = 0,
+	Equipment,
+	None
+}

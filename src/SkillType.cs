@@ -1,0 +1,19 @@
+public enum SkillType
+{
+	None,
+	AdditionalHealing,
+	EnemyTurnCountBonus,
+	MagicBonus,
+	CriticalBonus,
+	EvasionBonus,
+	FastMovement,
+	Thrifty,
+	ShieldSave,
+	MoneyBonus,
+	ChestBonus,
+	ItemSave,
+	ShieldBonus,
+	AgilityBonus,
+	BossAttackBonus,
+	DoubleSlash
+}

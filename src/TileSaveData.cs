@@ -1,0 +1,5 @@
+public class TileSaveData
+{
+	public TileType mTileType;
+	public bool mbSpecial;
+}

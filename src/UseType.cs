@@ -1,0 +1,14 @@
+public enum UseType
+{
+	None,
+	Healing,
+	BlockBreaker,
+	BlockSwapper,
+	DestroyLine,
+	DestroyMatches,
+	AGIBuff,
+	STRBuff,
+	VITBuff,
+	INTBuff,
+	InstantKill
+}
