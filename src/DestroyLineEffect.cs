@@ -66,7 +66,7 @@ public class DestroyLineEffect : ItemEffect {
 			vertLineObject.transform.localScale = new Vector3 ( 0, 69, 1 );
 			
 			iTween.ScaleTo ( lineObject, iTween.Hash ( "x", 600f, "isLocal", true, "time", 0.5f, "OnComplete", "Finish", "OnCompleteTarget", gameObject ) );
-			iTween.ScaleTo ( vertLineObject, iTween.Hash ( "x", 600f, "isLocal", true, "time", 0.5f, "OnComplete", "Finish", "OnCompleteTarget", gameObject ) );
+			iTween.ScaleTo ( vertLineObject, iTween.Hash ( "x", 600f, "isLocal", true, "time", 0.5f ) );
 		}
 	}
 	

@@ -268,7 +268,7 @@ public class GameOverController : MonoBehaviour
                                 currentObject.transform.parent = itemIconPrefab.transform.parent;
                             }
 
-                            string textureName = ItemManager.GetInstance().GetUseableItemForUID(currentScore.collectedItems[itemIndex]).mTextureName;
+                            string textureName = ItemManager.GetInstance().GetItemForUID(currentScore.collectedItems[itemIndex]).mTextureName;
 
                             currentObject.GetComponent<UISprite>().spriteName = textureName;
                             currentObject.GetComponent<UISprite>().MakePixelPerfect();

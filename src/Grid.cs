@@ -112,7 +112,7 @@ public class Grid : MonoBehaviour {
 		if (PlayerPrefs.HasKey("SaveGame") && !mbIsMultiplayer) {
 			SerializeManager.GetInstance().LoadGame();
 		}
-		else {
+		if (mTiles[0,0] == null) {
 			FillTiles();
 			Reset();
 			if (!SerializeManager.GetInstance().profile.mbSeenInGameTutorial) {
@@ -177,9 +177,9 @@ mLevelUpDialogue.SetActive(true);
 				newTile.transform.localPosition = newPosition;
 				TileSaveData currentTileData = inTiles[rowIndex*kNumRows+colIndex];
 				Tile tileLogic = newTile.GetComponent<Tile>();
-				tileLogic.mbSpecial = currentTileData.mbSpecial;
 				tileLogic.InitializeTile(rowIndex,colIndex);
 				tileLogic.SetTileType(currentTileData.mTileType);
+				tileLogic.mbSpecial = currentTileData.mbSpecial;
 				mTiles[rowIndex,colIndex] = tileLogic;
 			}
 		}
@@ -461,7 +461,7 @@ mLevelUpDialogue.SetActive(true);
 
 		// === RECURSION ASSIST - combo label placement and animation ===
 
-		if (responsePlayer.mCurrentCombo > 1) {
+		if (responsePlayer.mCurrentCombo > 1 && inObjectToCheck != null) {
 
 			GameObject comboText = Instantiate(mComboLabel) as GameObject;
 			Vector3 clickedPos = inObjectToCheck.transform.localPosition;

@@ -1,0 +1,41 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+namespace BlockLegendsStart
+{
+    /// <summary>
+    /// The on-device debug menu as the title, customization and game scenes hold it: an object with OnDeviceDebugGenerator
+    /// (key d opens and closes the menu) whose mDebugMenu is the menu prefab, an asset with OnDeviceDebugItem_Menu and no
+    /// child items. The menu's IMGUI buttons are pressed with the start's "button label" command.
+    /// </summary>
+    public static class DebugMenu
+    {
+        public static GameObject Generator(GameObject parent)
+        {
+            GameObject generator = SceneKit.Obj(parent, "OnDeviceDebugGenerator");
+            generator.AddComponent<OnDeviceDebugGenerator>().mDebugMenu = MenuPrefab();
+            return generator;
+        }
+
+        static GameObject MenuPrefab()
+        {
+            GameObject menu = SceneKit.Prefab("OnDeviceDebugMenu");
+            OnDeviceDebugItem_Menu item = menu.AddComponent<OnDeviceDebugItem_Menu>();
+            SetSerialized(item, "mItemName", "Menu");
+            SetSerialized(item, "mChildItems", new GameObject[0]);
+            return menu;
+        }
+
+        // A private [SerializeField] field, as the inspector sets it.
+        static void SetSerialized(object target, string field, object value)
+        {
+            FieldInfo info = null;
+            for (Type type = target.GetType(); info == null; type = type.BaseType)
+            {
+                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            }
+            info.SetValue(target, value);
+        }
+    }
+}
