@@ -427,10 +427,10 @@ public class GameOverController : MonoBehaviour
         Score scoreRef = Player.GetInstance().mScore;
 
         mKillsText.GetComponent<UILabel>().text = "+" + scoreRef.killScore.ToString();
-        mStagesText.GetComponent<UILabel>().text = "+" + ((scoreRef.regionsReached.Count - 1) * 1000).ToString();
+        mStagesText.GetComponent<UILabel>().text = "+" + ((scoreRef.regionsReached.Count - 1) * 500).ToString();
         mTreasureText.GetComponent<UILabel>().text = "+" + (scoreRef.teasureScore + scoreRef.goldScore).ToString();
 
-        int remainderScore = scoreRef.score - (scoreRef.killScore + ((scoreRef.regionsReached.Count - 1) * 1000) + (scoreRef.teasureScore + scoreRef.goldScore));
+        int remainderScore = scoreRef.score - (scoreRef.killScore + ((scoreRef.regionsReached.Count - 1) * 500) + (scoreRef.teasureScore + scoreRef.goldScore));
 
         mTilesText.GetComponent<UILabel>().text = "+" + remainderScore.ToString();
 

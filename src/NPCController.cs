@@ -122,7 +122,6 @@ public class NPCController : MonoBehaviour
     {
 		InGameUIController.GetInstance().mMapPlayerGroup.SetActive(false);
 		InGameUIController.GetInstance().mNPCMapGroup.SetActive(true);
-        Initialize(null);
 
         HookupController();
 	}
@@ -663,7 +662,7 @@ public class NPCController : MonoBehaviour
 					
 					InGameUIController.GetInstance().mbCreatedBoss = false;
 					
-					InGameUIController.GetInstance().mMapPlayerGroup.transform.localPosition = startPosition;
+					InGameUIController.GetInstance().CurrentPlayerPosition = startPosition.x;
 					player.gold -= choice.mCost;
 					break;
 					

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The options screen: on the title screen, and the in-game menu of MainGame.
+// The options screen: on the title screen, and the in-game menu of MainGame and MainGameVS.
 public class OptionsController : MonoBehaviour
 {
 	public const float kTransitionTime = 0.5f;
@@ -16,7 +16,7 @@ public class OptionsController : MonoBehaviour
 		AudioManager audioManager = AudioManager.GetInstance();
 		audioManager.PlaySE("MenuOpen", Vector3.zero);
 
-		if(Application.loadedLevelName.Equals("MainGame"))
+		if(Application.loadedLevelName.StartsWith("MainGame"))
 			Grid.GetInstance().Pause(true);
 
 		audioManager.SetVolumeFromPlayerPrefs();
@@ -97,7 +97,7 @@ public class OptionsController : MonoBehaviour
 
 	public void CloseOptions()
 	{
-		if(Application.loadedLevelName.Equals("MainGame") && !Grid.GetInstance().mLevelUpDialogue.activeSelf && !InGameUIController.GetInstance().mNPCGroup.activeSelf)
+		if(Application.loadedLevelName.StartsWith("MainGame") && !Grid.GetInstance().mLevelUpDialogue.activeSelf && !InGameUIController.GetInstance().mNPCGroup.activeSelf)
 			Grid.GetInstance().Pause(false);
 
 		TweenColor tween = mBackground.GetComponent<TweenColor>();

@@ -788,6 +788,7 @@ public class Player : MonoBehaviour
                 mStrength = mHeroData.mAttackModifier;
                 mMagic = mHeroData.mMagicModifier;
                 mAgility = mHeroData.mAgilityModifier;
+                mVitality = mHeroData.mDefenseModifier;
                 mMaxShield = Mathf.FloorToInt(mHeroData.mDefenseModifier * 0.5f) * mHeroData.mDefenseModifier;
                 mLevel = 1;
             }

@@ -116,7 +116,10 @@ namespace BlockLegendsStart
 
         static GameObject Bar(GameObject hud, string name, float y)
         {
-            return SceneKit.Sprite(hud, name, name, sGameAtlas).gameObject.At(-76f, y).Scaled(0f, 12f);
+            UIFilledSprite bar = SceneKit.Obj(hud, name).AddComponent<UIFilledSprite>();
+            bar.atlas = sGameAtlas;
+            bar.spriteName = name;
+            return bar.gameObject.At(-76f, y).Scaled(0f, 12f);
         }
     }
 }

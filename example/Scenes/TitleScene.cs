@@ -17,7 +17,7 @@ namespace BlockLegendsStart
             GameObject root = SceneKit.Obj(null, "UIRoot");
             root.AddComponent<UIRoot>();
             GameObject camera = SceneKit.Obj(root, "Camera");
-            camera.AddComponent<Camera>();
+            camera.AddComponent<Camera>().orthographicSize = 360f;
 
             GameObject titleObject = SceneKit.Obj(camera, "TitleScreen");
             TitleScreen title = titleObject.AddComponent<TitleScreen>();
@@ -45,6 +45,15 @@ namespace BlockLegendsStart
             UISprite hero = SceneKit.Sprite(title.mSpriteMain, "HeroSprite");
             UISpriteAnimation walk = hero.gameObject.AddComponent<UISpriteAnimation>();
             walk.framesPerSecond = 8;
+
+            // A viewport camera framing the walking hero: UIViewport keeps its rect on the box between the two anchors.
+            GameObject viewportCamera = SceneKit.Obj(camera, "ViewportCamera");
+            viewportCamera.AddComponent<Camera>();
+            UIViewport viewport = viewportCamera.AddComponent<UIViewport>();
+            viewport.sourceCamera = camera.GetComponent<Camera>();
+            viewport.topLeft = SceneKit.Obj(title.mSpriteMain, "ViewportTopLeft").At(-100f, 100f).transform;
+            viewport.bottomRight = SceneKit.Obj(title.mSpriteMain, "ViewportBottomRight").At(100f, -100f).transform;
+            viewport.fullSize = 360f;
 
             title.mTitleSword = SceneKit.Sprite(camera, "TitleSword", "TitleSword").gameObject.At(1200f, 160f);
             title.mTopTitle = SceneKit.Sprite(camera, "TopTitle", "TitleTop").gameObject.At(0f, 700f);
