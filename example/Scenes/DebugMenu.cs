@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 
 namespace BlockLegendsStart
@@ -22,20 +20,9 @@ namespace BlockLegendsStart
         {
             GameObject menu = SceneKit.Prefab("OnDeviceDebugMenu");
             OnDeviceDebugItem_Menu item = menu.AddComponent<OnDeviceDebugItem_Menu>();
-            SetSerialized(item, "mItemName", "Menu");
-            SetSerialized(item, "mChildItems", new GameObject[0]);
+            SceneKit.SetSerialized(item, "mItemName", "Menu");
+            SceneKit.SetSerialized(item, "mChildItems", new GameObject[0]);
             return menu;
-        }
-
-        // A private [SerializeField] field, as the inspector sets it.
-        static void SetSerialized(object target, string field, object value)
-        {
-            FieldInfo info = null;
-            for (Type type = target.GetType(); info == null; type = type.BaseType)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            }
-            info.SetValue(target, value);
         }
     }
 }

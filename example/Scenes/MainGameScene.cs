@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 
 namespace BlockLegendsStart
@@ -248,7 +247,7 @@ namespace BlockLegendsStart
             tapAnimation.namePrefix = "tap";
             tapAnimation.loop = false;
             tapPrefab.Scaled(64f, 64f);
-            SetField(tapRoot.AddComponent<TapEffectController>(), "prefab", tapPrefab);
+            SceneKit.SetSerialized(tapRoot.AddComponent<TapEffectController>(), "prefab", tapPrefab);
         }
 
         // ---- prefabs the Grid instantiates ----
@@ -297,12 +296,6 @@ namespace BlockLegendsStart
             button.GetComponent<UISprite>().atlas = sGameAtlas;
             SceneKit.Localized(button, name + "Label", key);
             return button;
-        }
-
-        // A private [SerializeField] field, as the inspector sets it.
-        static void SetField(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

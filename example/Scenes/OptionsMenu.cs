@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 
 namespace BlockLegendsStart
@@ -27,8 +25,8 @@ namespace BlockLegendsStart
             if (!inGame)
             {
                 SceneKit.Localized(move, "LanguageLabel", "OPTIONS_LANGUAGE").gameObject.At(-350f, 180f);
-                LabeledButton(move, "EnglishButton", group, "EnglishButton", "OPTIONS_ENGLISH").At(-350f, 100f);
-                LabeledButton(move, "JapaneseButton", group, "JapaneseButton", "OPTIONS_JAPANESE").At(-350f, 0f);
+                SceneKit.LabeledButton(move, "EnglishButton", group, "EnglishButton", "OPTIONS_ENGLISH").At(-350f, 100f);
+                SceneKit.LabeledButton(move, "JapaneseButton", group, "JapaneseButton", "OPTIONS_JAPANESE").At(-350f, 0f);
             }
 
             SceneKit.Localized(move, "MusicLabel", "OPTIONS_MUSIC").gameObject.At(0f, 180f);
@@ -37,11 +35,11 @@ namespace BlockLegendsStart
             GameObject sfx = Slider(move, "SFXSlider", "SFXThumb", group, "OnSFXSliderChange").At(0f, 0f);
             if (inGame)
             {
-                LabeledButton(move, "HomeOptionsBG", group, "HomeButton", "OPTIONS_HOME").At(0f, -100f);
+                SceneKit.LabeledButton(move, "HomeOptionsBG", group, "HomeButton", "OPTIONS_HOME").At(0f, -100f);
             }
             else
             {
-                LabeledButton(move, "ResetProfileButton", group, "ResetProfileButton", "OPTIONS_RESETPROFILE").At(0f, -100f);
+                SceneKit.LabeledButton(move, "ResetProfileButton", group, "ResetProfileButton", "OPTIONS_RESETPROFILE").At(0f, -100f);
             }
 
             // Rebinding keys is out of scope: the button is there for the keyboard walk, with nothing to call.
@@ -49,9 +47,9 @@ namespace BlockLegendsStart
             controls.AddComponent<BoxCollider>();
             controls.AddComponent<UIButtonScale>();
             SceneKit.Localized(controls, "ChangeControlsLabel", "OPTIONS_CONTROLS");
-            LabeledButton(move, "ChangeResolutionButton", group, "ChangeResolutionButton", "OPTIONS_RESOLUTION").At(350f, 0f);
+            SceneKit.LabeledButton(move, "ChangeResolutionButton", group, "ChangeResolutionButton", "OPTIONS_RESOLUTION").At(350f, 0f);
 
-            LabeledButton(move, "CloseOptionsButton", group, "CloseOptions", "OPTIONS_CLOSE").At(0f, -240f);
+            SceneKit.LabeledButton(move, "CloseOptionsButton", group, "CloseOptions", "OPTIONS_CLOSE").At(0f, -240f);
 
             options.mMusicSlider = music;
             options.mSFXSlider = sfx;
@@ -77,11 +75,11 @@ namespace BlockLegendsStart
             list.AddComponent<BoxCollider>();
             UIPopupList popup = list.AddComponent<UIPopupList>();
 
-            LabeledButton(group, "ApplyResolutionButton", group, "ApplyResolution", "RESOLUTION_APPLY").At(-100f, -130f);
-            LabeledButton(group, "CloseResolutionButton", group, "Close", "RESOLUTION_CLOSE").At(100f, -130f);
+            SceneKit.LabeledButton(group, "ApplyResolutionButton", group, "ApplyResolution", "RESOLUTION_APPLY").At(-100f, -130f);
+            SceneKit.LabeledButton(group, "CloseResolutionButton", group, "Close", "RESOLUTION_CLOSE").At(100f, -130f);
 
-            SetSerialized(resolution, "mWindowedCheckbox", checkbox);
-            SetSerialized(resolution, "mResolutionList", popup);
+            SceneKit.SetSerialized(resolution, "mWindowedCheckbox", checkbox);
+            SceneKit.SetSerialized(resolution, "mResolutionList", popup);
             return group;
         }
 
@@ -97,31 +95,6 @@ namespace BlockLegendsStart
             thumb.AddComponent<BoxCollider>();
             thumb.AddComponent<UIButtonScale>();
             return bar;
-        }
-
-        static GameObject LabeledButton(GameObject parent, string name, GameObject target, string function, string key)
-        {
-            GameObject button = SceneKit.Button(parent, name, target, function, "ButtonBG");
-            SceneKit.Localized(button, LabelName(name), key);
-            return button;
-        }
-
-        // "StartButtonBG" is captioned by "StartLabel".
-        static string LabelName(string buttonName)
-        {
-            string name = buttonName.EndsWith("BG") ? buttonName.Substring(0, buttonName.Length - 2) : buttonName;
-            return (name.EndsWith("Button") ? name.Substring(0, name.Length - 6) : name) + "Label";
-        }
-
-        // A private [SerializeField] field, as the inspector sets it.
-        static void SetSerialized(object target, string field, object value)
-        {
-            FieldInfo info = null;
-            for (Type type = target.GetType(); info == null; type = type.BaseType)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            }
-            info.SetValue(target, value);
         }
     }
 }

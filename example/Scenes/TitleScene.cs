@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 
 namespace BlockLegendsStart
@@ -60,33 +58,33 @@ namespace BlockLegendsStart
             title.mBottomTitle = SceneKit.Sprite(camera, "BottomTitle", "TitleBottom").gameObject.At(0f, -500f);
 
             title.mButtonsGroup = SceneKit.Obj(camera, "ButtonsGroup").At(0f, -65f);
-            LabeledButton(title.mButtonsGroup, "StartButtonBG", titleObject, "OpenGame", "TITLE_START").At(-440f, 0f);
-            LabeledButton(title.mButtonsGroup, "VSButtonBG", titleObject, "OpenVS", "TITLE_VS").At(-220f, 0f);
-            LabeledButton(title.mButtonsGroup, "ScoreButtonBG", titleObject, "OpenScore", "TITLE_SCORE").At(0f, 0f);
-            LabeledButton(title.mButtonsGroup, "CollectionButtonBG", titleObject, "OpenCollection", "TITLE_COLLECTION").At(220f, 0f);
-            LabeledButton(title.mButtonsGroup, "OptionsButtonBG", titleObject, "OpenOptions", "TITLE_OPTIONS").At(440f, 0f);
+            SceneKit.LabeledButton(title.mButtonsGroup, "StartButtonBG", titleObject, "OpenGame", "TITLE_START").At(-440f, 0f);
+            SceneKit.LabeledButton(title.mButtonsGroup, "VSButtonBG", titleObject, "OpenVS", "TITLE_VS").At(-220f, 0f);
+            SceneKit.LabeledButton(title.mButtonsGroup, "ScoreButtonBG", titleObject, "OpenScore", "TITLE_SCORE").At(0f, 0f);
+            SceneKit.LabeledButton(title.mButtonsGroup, "CollectionButtonBG", titleObject, "OpenCollection", "TITLE_COLLECTION").At(220f, 0f);
+            SceneKit.LabeledButton(title.mButtonsGroup, "OptionsButtonBG", titleObject, "OpenOptions", "TITLE_OPTIONS").At(440f, 0f);
 
             title.mSocialButtonsGroup = SceneKit.Obj(camera, "SocialButtonsGroup").At(50f, -300f);
             SceneKit.Button(title.mSocialButtonsGroup, "TwitterButton", titleObject, "OpenTwitterPage", "TwitterIcon").At(420f, 0f);
             SceneKit.Button(title.mSocialButtonsGroup, "FacebookButton", titleObject, "OpenFacebookPage", "FacebookIcon").At(500f, 0f);
 
-            LabeledButton(camera, "CreditsButton", titleObject, "OpenCredits", "TITLE_CREDITS").At(-560f, -300f);
+            SceneKit.LabeledButton(camera, "CreditsButton", titleObject, "OpenCredits", "TITLE_CREDITS").At(-560f, -300f);
             title.mCreditsGroup = SceneKit.Obj(camera, "CreditsGroup").At(-1200f, 0f);
             SceneKit.Localized(title.mCreditsGroup, "CreditsTitle", "CREDITS_TITLE").gameObject.At(0f, 200f);
             SceneKit.Localized(title.mCreditsGroup, "CreditsGameTitle", "CREDITS_GAME").gameObject.At(0f, 100f);
             SceneKit.Localized(title.mCreditsGroup, "CreditsThanks", "CREDITS_THANKS").gameObject.At(0f, 0f);
-            title.mBackCreditsButton = LabeledButton(title.mCreditsGroup, "BackCreditsButton", titleObject, "OpenCredits", "CREDITS_BACK").At(0f, -120f);
+            title.mBackCreditsButton = SceneKit.LabeledButton(title.mCreditsGroup, "BackCreditsButton", titleObject, "OpenCredits", "CREDITS_BACK").At(0f, -120f);
 
             // Hidden until TitleScreen.Start shows it.
-            title.mQuitButton = LabeledButton(camera, "QuitButton", titleObject, "Quit", "TITLE_QUIT").At(560f, 300f);
+            title.mQuitButton = SceneKit.LabeledButton(camera, "QuitButton", titleObject, "Quit", "TITLE_QUIT").At(560f, 300f);
             title.mQuitButton.SetActive(false);
 
             GameObject quit = SceneKit.Obj(camera, "QuitConfirmationGroup", false);
             SceneKit.Sprite(quit, "QuitBackground", "Background").gameObject.Scaled(500f, 300f);
             SceneKit.Localized(quit, "QuitText", "QUIT_TEXT").gameObject.At(0f, 60f);
-            LabeledButton(quit, "YesQuitButton", titleObject, "QuitGame", "QUIT_YES").At(-120f, -60f);
-            LabeledButton(quit, "NoQuitButton", titleObject, "CancelQuit", "QUIT_NO").At(120f, -60f);
-            SetSerialized(title, "mQuitConfirmationScreen", quit);
+            SceneKit.LabeledButton(quit, "YesQuitButton", titleObject, "QuitGame", "QUIT_YES").At(-120f, -60f);
+            SceneKit.LabeledButton(quit, "NoQuitButton", titleObject, "CancelQuit", "QUIT_NO").At(120f, -60f);
+            SceneKit.SetSerialized(title, "mQuitConfirmationScreen", quit);
 
             title.mContinueGroup = ContinueGroup(camera);
             title.mScoreGroup = ScoreGroup(camera);
@@ -108,8 +106,8 @@ namespace BlockLegendsStart
             prompt.mMoveGroup = SceneKit.Obj(group, "ContinueMoveGroup");
             SceneKit.Sprite(prompt.mMoveGroup, "ContinueWindow", "Window").gameObject.Scaled(600f, 320f);
             SceneKit.Localized(prompt.mMoveGroup, "ContinueText", "CONTINUE_TEXT").gameObject.At(0f, 80f);
-            LabeledButton(prompt.mMoveGroup, "ContinueButtonBG", group, "Continue", "CONTINUE_YES").At(-140f, -60f);
-            LabeledButton(prompt.mMoveGroup, "NoButtonBG", group, "NoContinue", "CONTINUE_NO").At(140f, -60f);
+            SceneKit.LabeledButton(prompt.mMoveGroup, "ContinueButtonBG", group, "Continue", "CONTINUE_YES").At(-140f, -60f);
+            SceneKit.LabeledButton(prompt.mMoveGroup, "NoButtonBG", group, "NoContinue", "CONTINUE_NO").At(140f, -60f);
             SceneKit.Button(prompt.mMoveGroup, "CloseContinueBG", group, "CloseContinue", "CloseIcon").At(280f, 140f);
             return group;
         }
@@ -132,7 +130,7 @@ namespace BlockLegendsStart
                 SceneKit.Label(row, "Score").gameObject.At(250f, 0f);
                 scores.mScoreRows[i] = row;
             }
-            LabeledButton(group, "CloseScoreButton", group, "Close", "HIGHSCORE_CLOSE").At(0f, -290f);
+            SceneKit.LabeledButton(group, "CloseScoreButton", group, "Close", "HIGHSCORE_CLOSE").At(0f, -290f);
             return group;
         }
 
@@ -167,7 +165,7 @@ namespace BlockLegendsStart
             collection.mCollectionButtons = new GameObject[kinds.GetLength(0)];
             for (int i = 0; i < kinds.GetLength(0); i++)
             {
-                collection.mCollectionButtons[i] = LabeledButton(move, kinds[i, 0], group, kinds[i, 1], kinds[i, 2]).At(-480f, 210f - 70f * i);
+                collection.mCollectionButtons[i] = SceneKit.LabeledButton(move, kinds[i, 0], group, kinds[i, 1], kinds[i, 2]).At(-480f, 210f - 70f * i);
             }
 
             GameObject normal = SceneKit.Obj(move, "NormalGroup");
@@ -179,13 +177,13 @@ namespace BlockLegendsStart
             collection.mName = SceneKit.Label(normal, "CollectionName").gameObject.At(100f, -80f);
             collection.mDescription = SceneKit.Label(normal, "CollectionDescription").gameObject.At(100f, -140f);
             collection.mCountLabel = SceneKit.Label(normal, "CollectionCount").gameObject.At(100f, -220f);
-            LabeledButton(normal, "CollectionBackButton", group, "BackButton", "COLLECTION_BACK").At(-120f, -220f);
-            LabeledButton(normal, "CollectionNextButton", group, "NextButton", "COLLECTION_NEXT").At(320f, -220f);
+            SceneKit.LabeledButton(normal, "CollectionBackButton", group, "BackButton", "COLLECTION_BACK").At(-120f, -220f);
+            SceneKit.LabeledButton(normal, "CollectionNextButton", group, "NextButton", "COLLECTION_NEXT").At(320f, -220f);
 
             collection.mAudioGroup = SceneKit.Obj(move, "AudioGroup", false);
             SceneKit.Localized(collection.mAudioGroup, "AudioText", "COLLECTION_AUDIO_TEXT").gameObject.At(100f, 60f);
 
-            LabeledButton(move, "CloseCollectionButton", group, "Close", "COLLECTION_CLOSE").At(480f, 300f);
+            SceneKit.LabeledButton(move, "CloseCollectionButton", group, "Close", "COLLECTION_CLOSE").At(480f, 300f);
             return group;
         }
 
@@ -197,32 +195,7 @@ namespace BlockLegendsStart
             SceneKit.Obj(root, "TapEffectCamera").AddComponent<Camera>();
             GameObject effect = SceneKit.Prefab("TapEffect").Scaled(64f, 64f);
             effect.AddComponent<UISprite>().spriteName = "TapEffect";
-            SetSerialized(root.AddComponent<TapEffectController>(), "prefab", effect);
-        }
-
-        static GameObject LabeledButton(GameObject parent, string name, GameObject target, string function, string key)
-        {
-            GameObject button = SceneKit.Button(parent, name, target, function, "ButtonBG");
-            SceneKit.Localized(button, LabelName(name), key);
-            return button;
-        }
-
-        // "StartButtonBG" is captioned by "StartLabel".
-        static string LabelName(string buttonName)
-        {
-            string name = buttonName.EndsWith("BG") ? buttonName.Substring(0, buttonName.Length - 2) : buttonName;
-            return (name.EndsWith("Button") ? name.Substring(0, name.Length - 6) : name) + "Label";
-        }
-
-        // A private [SerializeField] field, as the inspector sets it.
-        static void SetSerialized(object target, string field, object value)
-        {
-            FieldInfo info = null;
-            for (Type type = target.GetType(); info == null; type = type.BaseType)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            }
-            info.SetValue(target, value);
+            SceneKit.SetSerialized(root.AddComponent<TapEffectController>(), "prefab", effect);
         }
     }
 }
