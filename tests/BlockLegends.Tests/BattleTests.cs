@@ -47,7 +47,7 @@ public class BattleTests
     {
         using var game = BoardPlay.Start();
         BoardPlay.Board("CC.....", ".......", "CC.....", ".......", "CC.....", ".......", ".....TT");
-        Enemy enemy = BoardPlay.Battle(game);
+        Enemy enemy = game.Battle(0.5f);
         game.Tap(0, 0);
         game.Wait(1f);
         Assert.Equal(1, enemy.mCurrentTurn);
@@ -76,7 +76,7 @@ public class BattleTests
     {
         using var game = BoardPlay.Start();
         BoardPlay.Board("SSS....", ".......", "MM.....", ".......", ".......", ".......", ".....TT");
-        Enemy enemy = BoardPlay.Battle(game);
+        Enemy enemy = game.Battle(0.5f);
         int full = enemy.mMaxHealth;
         game.Tap(0, 0);
         Assert.Equal(full - 7, enemy.health);
@@ -93,7 +93,7 @@ public class BattleTests
     {
         using var game = BoardPlay.Start();
         BoardPlay.Board("SS.....", ".......", ".......", ".......", ".......", ".......", ".....TT");
-        Enemy enemy = BoardPlay.Battle(game);
+        Enemy enemy = game.Battle(0.5f);
         Weaken(enemy);
         int exp = 25 + (enemy.mLevel - 1) * 15;
         game.Tap(0, 0);
@@ -139,7 +139,7 @@ public class BattleTests
     {
         using var game = BoardPlay.Start();
         BoardPlay.Board("CC.....", ".......", ".......", ".......", ".......", ".......", ".....TT");
-        Enemy enemy = BoardPlay.Battle(game);
+        Enemy enemy = game.Battle(0.5f);
         Hero.health = 1;
         enemy.mCurrentTurn = enemy.mMaxTurn - 1;
         game.Tap(0, 0);

@@ -13,11 +13,7 @@ public static class BoardPlay
 
     public static Game Start()
     {
-        Game game = new Game(null);
-        SerializeManager.GetInstance().profile.mbSeenInGameTutorial = true;
-        game.Load("MainGame");
-        game.Wait(2f);
-        return game;
+        return Game.NewRun(null, 2f);
     }
 
     // Rows as Commands.Board shows them (C coin, T chest, M magic, S sword, X special sword, H health, D shield);
@@ -41,13 +37,6 @@ public static class BoardPlay
         }
     }
 
-    // An enemy appears as when the hero's steps run out.
-    public static Enemy Battle(Game game)
-    {
-        InGameUIController.GetInstance().ShowEnemy(false, false, string.Empty);
-        game.Wait(0.5f);
-        return Enemy.GetInstance();
-    }
 }
 
 public class BoardTests
@@ -145,7 +134,7 @@ public class BoardTests
         game.Tap(0, 0);
         game.Wait(1f);
         Assert.Equal(2, Hero.mScore.numTilesCleared);
-        BoardPlay.Battle(game);
+        game.Battle(0.5f);
         Tile corner = BoardPlay.Tiles[2, 3];
         game.Tap(3, 4);
         Assert.Equal(2 + 9, Hero.mScore.numTilesCleared);

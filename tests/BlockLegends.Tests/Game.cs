@@ -27,6 +27,28 @@ namespace BlockLegendsTests
             }
         }
 
+        /// <summary>A new run in MainGame for a player who has seen its first help; setup changes the profile before.</summary>
+        public static Game NewRun(Action<Profile> setup = null, float wait = 1f)
+        {
+            Game game = new Game(null);
+            SerializeManager.GetInstance().profile.mbSeenInGameTutorial = true;
+            if (setup != null)
+            {
+                setup(SerializeManager.GetInstance().profile);
+            }
+            game.Load("MainGame");
+            game.Wait(wait);
+            return game;
+        }
+
+        /// <summary>An enemy appears, as when the hero's steps run out.</summary>
+        public Enemy Battle(float wait = 1f)
+        {
+            InGameUIController.GetInstance().ShowEnemy(false, false, string.Empty);
+            Wait(wait);
+            return Enemy.GetInstance();
+        }
+
         /// <summary>Loads a scene as a scene change does, and runs its first frame.</summary>
         public void Load(string scene)
         {

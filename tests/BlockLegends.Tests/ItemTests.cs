@@ -15,13 +15,11 @@ namespace BlockLegendsTests
         // A new run with this loadout (the tutorial already seen).
         static Game Play(string item = "", string equip = "")
         {
-            Game game = new Game(null);
-            Profile.mbSeenInGameTutorial = true;
-            Profile.mSelectedItemID = item;
-            Profile.mSelectedEquipID = equip;
-            game.Load("MainGame");
-            game.Wait(1f);
-            return game;
+            return Game.NewRun(profile =>
+            {
+                profile.mSelectedItemID = item;
+                profile.mSelectedEquipID = equip;
+            });
         }
 
         // Holds the item (as a chest or a shop gives it), opens it and uses it.
@@ -37,13 +35,6 @@ namespace BlockLegendsTests
         static List<Tile> Tiles => Board.mTiles.Cast<Tile>().ToList();
 
         static int[] Stats => new[] { Hero.finalStrength, Hero.finalVitality, Hero.finalAgility, Hero.finalMagic };
-
-        // A battle, opened as a random encounter opens it.
-        static void Fight(Game game)
-        {
-            InGameUIController.GetInstance().ShowEnemy(false, false, string.Empty);
-            game.Wait(1f);
-        }
 
         // A move that deals no damage: a pair of shield blocks at the bottom left.
         static void Turns(Game game, int turns)
@@ -199,7 +190,7 @@ namespace BlockLegendsTests
         public void BerserkBrewEndsInADebuffForThreeMoreTurnsInBattle()
         {
             using var game = Play("ITEM_BERSERKBREW");
-            Fight(game);
+            game.Battle();
             int[] stats = Stats;
             game.Click("ItemButton");
             game.Click("UseItemButton");
@@ -217,7 +208,7 @@ namespace BlockLegendsTests
         public void DeathScrollKillsAMonsterButABossResistsIt()
         {
             using var game = Play("ITEM_DEATHSCROLL");
-            Fight(game);
+            game.Battle();
             game.Click("ItemButton");
             game.Click("UseItemButton");
             game.Wait(0.6f);

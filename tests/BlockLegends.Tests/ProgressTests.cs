@@ -17,19 +17,7 @@ namespace BlockLegendsTests
         // A returning player's run (the first game's help already seen), the blocks fallen in.
         static Game Play(Action<Profile> setup = null)
         {
-            Game game = new Game(null);
-            Profile.mbSeenInGameTutorial = true;
-            setup?.Invoke(Profile);
-            game.Load("MainGame");
-            game.Wait(1f);
-            return game;
-        }
-
-        // A battle begun as an encounter on the map begins it.
-        static void Battle(Game game)
-        {
-            UI.ShowEnemy(false, false, string.Empty);
-            game.Wait(1f);
+            return Game.NewRun(setup);
         }
 
         // Sets the first tiles of rows 0 and 1 (letters as Commands.Board shows them), then taps the top left block.
@@ -116,7 +104,7 @@ namespace BlockLegendsTests
         public void BattleDialogueTypesTheNewLineUnderTheTwoBeforeAndTheLogKeepsTheLast34()
         {
             using var game = Play();
-            Battle(game);
+            game.Battle();
             Move(game);
             Move(game, "SS", "SSS", 0f);
             string[] shown = game.Text("DialogueText").Split('\n');
@@ -147,7 +135,7 @@ namespace BlockLegendsTests
         {
             using var game = Play();
             UI.FinishMap();
-            Battle(game);
+            game.Battle();
             SerializeManager.GetInstance().SaveGame();
             Die(game);
             string message = game.Text("DeathPage/DeathMessage");
@@ -196,7 +184,7 @@ namespace BlockLegendsTests
             });
             UI.FinishMap();
             game.Wait(2f);
-            Battle(game);
+            game.Battle();
             game.Click("ItemButton");
             game.Click("UseItemButton");
             game.Wait(1.5f);
@@ -244,7 +232,7 @@ namespace BlockLegendsTests
         public void ARunQuitAtGameOverIsNotContinuedAndANewGameDiscardsTheSave()
         {
             using var game = Play(p => p.mbSeenCharacterTutorial = p.mbSeenRegionTutorial = p.mbSeenShopTutorial = p.mbSeenStarblockTutorial = true);
-            Battle(game);
+            game.Battle();
             Die(game);
             Relaunch(game);
             Continue(game);
@@ -315,7 +303,7 @@ namespace BlockLegendsTests
         public void KeysStepGameOverPagesSkipAndPressTallyButtons()
         {
             using var game = Play(p => p.mHighScores.AddRange(Enumerable.Range(0, 10).Select(i => new Score { score = 99999, heroID = "CHAR_HERO" })));
-            Battle(game);
+            game.Battle();
             Die(game);
             game.Press("RightArrow");
             Assert.True(game.Active("RegionsPage"));

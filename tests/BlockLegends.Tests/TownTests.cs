@@ -18,11 +18,7 @@ namespace BlockLegendsTests
         // A new run holding no quests (so that no quest reward comes between), with this gold.
         static Game Play(int gold)
         {
-            Game game = new Game(null);
-            Profile.mbSeenInGameTutorial = true;
-            Profile.mQuests = new[] { "", "", "" };
-            game.Load("MainGame");
-            game.Wait(0.5f);
+            Game game = Game.NewRun(profile => profile.mQuests = new[] { "", "", "" }, 0.5f);
             Hero.gold = gold;
             return game;
         }

@@ -9,11 +9,7 @@ namespace BlockLegendsTests
     {
         static Game InGame()
         {
-            Game game = new Game(null);
-            SerializeManager.GetInstance().profile.mbSeenInGameTutorial = true;
-            game.Load("MainGame");
-            game.Wait(0.5f);
-            return game;
+            return Game.NewRun(null, 0.5f);
         }
 
         static void Debug(Game game, params string[] buttons)
