@@ -27,8 +27,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.kFrameTime; } }
         public static float smoothDeltaTime { get { return Engine.kFrameTime; } }
         public static float time { get { return (float)Engine.sTime; } }
-        public static float realtimeSinceStartup { get { return (float)Engine.sTime; } }
-        public static int frameCount { get { return Engine.sFrameCount; } }
     }
 
     public static class Random
@@ -38,11 +36,6 @@ namespace UnityEngine
         public static int seed
         {
             set { sRandom = new System.Random(value); }
-        }
-
-        public static float value
-        {
-            get { return (float)sRandom.NextDouble(); }
         }
 
         // Maximum excluded, as in Unity.
@@ -63,11 +56,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Engine.Log("Log: " + message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Engine.Log("Warning: " + message);
         }
 
         public static void LogError(object message)
