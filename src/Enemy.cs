@@ -380,6 +380,9 @@ public class Enemy : MonoBehaviour
             mMaxTurn = 8;
         }
         mCurrentTurn = 0;
+        if (inEnemySaveData != null) {
+            mCurrentTurn = inEnemySaveData.mCurrentTurn;
+        }
         if (mTurnTweenScale != null) {
 		    mTurnTweenScale.enabled = false;
 		    mTurnText.transform.localScale = new Vector3(32.0f, 32.0f, 1.0f);

@@ -797,6 +797,7 @@ public class NPCController : MonoBehaviour
 					player.gold -= choice.mCost;
 					break;
 			}
+			SerializeManager.GetInstance().SaveProfile();
 		}
 		
 		mOKButton.transform.Find("OKOptionsBG").collider.enabled = false;

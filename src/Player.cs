@@ -747,6 +747,7 @@ public class Player : MonoBehaviour
             mAgility = inPlayerSaveData.mAgility;
             mMaxShield = inPlayerSaveData.mMaxShield;
             mShield = inPlayerSaveData.mShield;
+            mChest = inPlayerSaveData.mChest;
             mExperience = inPlayerSaveData.mExperience;
             mLevel = inPlayerSaveData.mLevel;
             mScore = inPlayerSaveData.mScore;

@@ -71,7 +71,7 @@ namespace BlockLegendsTests
             return JsonConvert.SerializeObject(new object[] { Commands.Board(), Hero.mHeroData.mUID, Hero.mLevel, Hero.health, Hero.maxHealth,
                 Hero.mStrength, Hero.mVitality, Hero.mAgility, Hero.mMagic, Hero.gold, Hero.itemID, Hero.equipmentID, Hero.mStatusEffects,
                 s.score, s.damageDealt, s.itemsUsed, s.regionsReached, s.collectedItems, UI.mEnvironmentUIController.mCurrentEnvironment,
-                UI.CurrentPlayerPosition, Hero.inBattle, Foe.mEnemyID, Foe.mGeneratedEnemyData.mAdjective, Foe.mLevel, Foe.health });
+                UI.CurrentPlayerPosition, Hero.inBattle, Foe.mEnemyID, Foe.mGeneratedEnemyData.mAdjective, Foe.mLevel, Foe.health, Hero.chest, Foe.mCurrentTurn });
         }
 
         // Quests set directly: every tier-1 quest not held is beaten, so the replacement must come from tier 2.
@@ -189,8 +189,9 @@ namespace BlockLegendsTests
             game.Click("UseItemButton");
             game.Wait(1.5f);
             Hero.itemID = "ITEM_POTION";
+            Move(game, "TTT");
             Move(game, "SS");
-            Assert.True(Foe.health < Foe.mMaxHealth && Hero.mStatusEffects.Count == 1);
+            Assert.True(Foe.health < Foe.mMaxHealth && Hero.mStatusEffects.Count == 1 && Hero.chest > 0 && Foe.mCurrentTurn > 0);
             string run = Run();
             Relaunch(game);
             Continue(game);

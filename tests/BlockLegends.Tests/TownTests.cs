@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BlockLegendsStart;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -142,6 +143,7 @@ namespace BlockLegendsTests
             Buy(game, 1);
             Assert.Equal(new[] { quests[0], quests[2] }, new[] { Profile.mQuests[0], Profile.mQuests[2] });
             Assert.DoesNotContain(Profile.mQuests[1], quests);
+            Assert.Equal(Profile.mQuests, JsonConvert.DeserializeObject<Profile>(PlayerPrefs.GetString("PlayerProfile")).mQuests);
             Assert.Equal(0, Hero.gold);
         }
 
