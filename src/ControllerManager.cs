@@ -296,21 +296,21 @@ public class ControllerManager : MonoBehaviour
 	
 	private void MainGameUpdate(int inPlayerUpdateIndex = 0) {
 		if(GameObject.Find("OptionsGroup") != null && GameObject.Find ("OptionsGroup").activeSelf == true) {
-			OptionsUpdate();
+			if(inPlayerUpdateIndex == 0) OptionsUpdate();
 		}
 		else if(GameObject.Find ("LevelUpDialogueGroup") != null && GameObject.Find ("LevelUpDialogueGroup").activeSelf == true) {
-			LevelUpUpdate();
+			if(inPlayerUpdateIndex == 0) LevelUpUpdate();
 		}
 		else if(GameObject.Find ("GameOverGroup") != null && GameObject.Find ("GameOverGroup").activeSelf == true) {
-			GameOverUpdate();
+			if(inPlayerUpdateIndex == 0) GameOverUpdate();
 		}
 		else if(GameObject.Find ("HelpGroup") != null && GameObject.Find ("HelpGroup").activeSelf == true) {
 			HelpController helpController = GameObject.Find ("HelpGroup").GetComponent<HelpController>();
 		
-			if(cInput.GetKeyDown(InputEnum.P1KEY_LEFT.ToString())) {
+			if(inPlayerUpdateIndex == 0 && cInput.GetKeyDown(InputEnum.P1KEY_LEFT.ToString())) {
 				helpController.BackButton();
 			}
-			else if(cInput.GetKeyDown(InputEnum.P1KEY_RIGHT.ToString())) {
+			else if(inPlayerUpdateIndex == 0 && cInput.GetKeyDown(InputEnum.P1KEY_RIGHT.ToString())) {
 				helpController.NextButton();
 			}
 			else if(cInput.GetKeyDown(InputEnum.P1KEY_CANCEL.ToString())) {
@@ -322,7 +322,7 @@ public class ControllerManager : MonoBehaviour
 			
 		}
 		else if(GameObject.Find ("NPCGroup") != null && GameObject.Find ("NPCGroup").activeSelf == true) {
-			NPCUpdate();
+			if(inPlayerUpdateIndex == 0) NPCUpdate();
 		}
 		else {
 			bool bShouldExit = false;
@@ -372,10 +372,10 @@ public class ControllerManager : MonoBehaviour
 				}
 			}
 			
-			if(cInput.GetKeyDown(InputEnum.P1KEY_START.ToString())) {
+			if(inPlayerUpdateIndex == 0 && cInput.GetKeyDown(InputEnum.P1KEY_START.ToString())) {
 				Grid.GetInstance().OpenMenu();
 			}
-			else if(cInput.GetKeyDown(InputEnum.P1KEY_STATS.ToString())) {
+			else if(inPlayerUpdateIndex == 0 && cInput.GetKeyDown(InputEnum.P1KEY_STATS.ToString())) {
 				Grid.GetInstance().ShowStatusScreen();
 			}
 		}

@@ -611,14 +611,14 @@ public class CustomizationUIController : MonoBehaviour
 			if (SerializeManager.GetInstance().profile.mUnlockedCharacters.Contains(HeroManager.GetInstance().mHeroData[mSelectedHeroIndex].mUID))
 			{
 				ShowRegion(true);
-			}
-			
-			// First time seeing this screen, start the help
-			if (!SerializeManager.GetInstance().profile.mbSeenRegionTutorial)
-			{
-				HelpButton();
-				SerializeManager.GetInstance().profile.mbSeenRegionTutorial = true;
-				SerializeManager.GetInstance().SaveProfile();
+				
+				// First time seeing this screen, start the help
+				if (!SerializeManager.GetInstance().profile.mbSeenRegionTutorial)
+				{
+					HelpButton();
+					SerializeManager.GetInstance().profile.mbSeenRegionTutorial = true;
+					SerializeManager.GetInstance().SaveProfile();
+				}
 			}
 		}
 		else if (mCustomizationState == CustomizationState.RegionSelect)
@@ -742,6 +742,7 @@ public class CustomizationUIController : MonoBehaviour
 		else
 		{
 			mCustomizationState = CustomizationState.CharacterSelect;
+			SelectHero(mSelectedHeroIndex);
 		}
 	}
 

@@ -156,7 +156,6 @@ namespace BlockLegendsStart
             ui.mMapGroup = map;
             ui.mDungeonGroup = dungeon;
             ui.mNPCMapGroup = npcMap;
-            ui.mNPCObject = EncounterPrefab();
 
             ui.mEnvironmentUIController = environmentController;
             if (!versus)
@@ -275,15 +274,6 @@ namespace BlockLegendsStart
             SceneKit.Localized(combo, "ComboText", "INGAME_COMBO_TEXT");
             SceneKit.Label(combo, "ComboNumber").gameObject.At(0f, 40f);
             return combo;
-        }
-
-        // What InGameUIController would place on the walk for an encounter: a sprite (an NPC's) and its event.
-        static GameObject EncounterPrefab()
-        {
-            GameObject encounter = SceneKit.Prefab("NPCEncounter");
-            encounter.AddComponent<UISprite>();
-            encounter.AddComponent<EncounterController>();
-            return encounter;
         }
 
         static GameObject BreakParticlePrefab()

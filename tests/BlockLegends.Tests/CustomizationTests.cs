@@ -223,6 +223,31 @@ namespace BlockLegendsTests
         }
 
         [Fact]
+        public void BackFromALockedRegionShowsTheHerosPageWithoutItsUnlock()
+        {
+            using var game = Customize(Returning);
+            game.Click("NextButton");
+            game.Click("DownButton");
+            Assert.True(game.Active("UnlockButton"));
+            game.Click("BackButton");
+            Assert.False(game.Active("UnlockButton"));
+            Assert.True(game.Active("NextButton"));
+        }
+
+        [Fact]
+        public void XOnALockedHeroOpensNoHelpAndTheRegionHelpWaitsForTheRegionPage()
+        {
+            using var game = Customize(p => p.mbSeenCharacterTutorial = true);
+            game.Click("HeroSprite#4");
+            game.Press("X");
+            Assert.Equal("CHARACTER", game.Text("StageTitle"));
+            Assert.False(game.Active("HelpGroup"));
+            game.Click("HeroSprite#0");
+            game.Press("X");
+            Assert.Equal("Choosing a Region", game.Text("PageTitle"));
+        }
+
+        [Fact]
         public void HelpOpensOnceAStageAndItsButtonsPageAndClose()
         {
             using var game = new Game("CustomizationScreen");

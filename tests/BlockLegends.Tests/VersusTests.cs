@@ -81,6 +81,16 @@ namespace BlockLegendsTests
         }
 
         [Fact]
+        public void AKeyReachesTheOpenHelpOnce()
+        {
+            using var game = Versus("VSHumanButtonBG");
+            game.Click("HelpButton");
+            Assert.Equal("1/3", game.Text("PageLabel"));
+            game.Press("RightArrow");
+            Assert.Equal("2/3", game.Text("PageLabel"));
+        }
+
+        [Fact]
         public void WithTheComputerSettingPlayerTwoPlaysByItselfWhileTheBoardIsNotPaused()
         {
             using var game = Versus("VSCPUButtonBG");
