@@ -238,7 +238,7 @@ public class AudioManager : MonoBehaviour
 	public void InitializeAudioInfo()
 	{
 		var asset =	Resources.Load("BlockLegendAudio") as TextAsset;
-		string[] lines = asset.ToString().Split('\n');
+		string[] lines = asset.ToString().Split(new char[] {'\r', '\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 		for(int i = 0; i < lines.Length; ++i)
 		{
 			string[] tokens = lines[i].Split('~');

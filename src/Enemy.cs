@@ -124,7 +124,7 @@ public class Enemy : MonoBehaviour
                 mbIsBoss = false;
                 player.AddStarBlock();
                 InGameUIController.GetInstance().FinishMap();
-                player.mScore.defeatedBosses.Add(mGeneratedEnemyData.mEnemyID);
+                player.mScore.defeatedBosses.Add(mEnemyData.mUID);
                 serializeManager.profile.EvaluateQuest(QuestType.KillBosses);
             } else {
                 player.mScore.defeatedMonsters.Add(mGeneratedEnemyData.mEnemyID);
@@ -167,7 +167,7 @@ public class Enemy : MonoBehaviour
         if (mbIsBoss) {
             toShakeObject = mEnemySprite;
             maxScaleX = mEnemySprite.transform.localScale.x * 2;
-            maxScaleY = mEnemySprite.transform.localScale.x * 2;
+            maxScaleY = mEnemySprite.transform.localScale.y * 2;
         }
         Hashtable hash = new Hashtable();
         hash.Add("x", maxScaleX);
@@ -240,6 +240,9 @@ public class Enemy : MonoBehaviour
             Player.GetInstance().AddCalculatedDamage(mLastCalculatedDamage);
         }
         mCurrentTurn = 0;
+        Destroy(mAttackEffectBackground.GetComponent<TweenAlpha>());
+        Destroy(mAttackTitle.GetComponent<TweenAlpha>());
+        Destroy(mAttackDamageMovement.GetComponent<TweenAlpha>());
         mAttackEffectGroup.SetActive(false);
         mbAttacking = false;
     }
@@ -268,11 +271,12 @@ public class Enemy : MonoBehaviour
     }
 
     void Update() {
+        mNumTimePassed += Time.deltaTime;
         UpdateLabels();
     }
 
     public void InitializeCurrentEnemy(string inEnemyID="", EnemySaveData inEnemySaveData=null) {
-        while(GetComponent<TweenAlpha>() != null) {
+        while(mEnemySprite.GetComponent<TweenAlpha>() != null) {
 		    DestroyImmediate(mEnemySprite.GetComponent<TweenAlpha>());
         }
         mEnemySprite.GetComponent<UISprite>().alpha = 1.0f;

@@ -52,7 +52,7 @@ public class EnemyManager : MonoBehaviour
     
     public void InitializeEnemyData(string inAssetName) {
         TextAsset enemyTextAsset = Resources.Load(inAssetName) as TextAsset;
-        string[] enemyNames = enemyTextAsset.ToString().Split('\n');
+        string[] enemyNames = enemyTextAsset.ToString().Split(new char[] {'\n'}, StringSplitOptions.RemoveEmptyEntries);
         LocalizationManager localizationManager = LocalizationManager.GetInstance();
         
         if (inAssetName.Equals("BlockLegendMonsters")) {
@@ -68,9 +68,9 @@ public class EnemyManager : MonoBehaviour
 			enemyData.mDescription = localizationManager.GetStringForKey(enemyData.mUID+"_DESC");
 		    enemyData.mQuote = localizationManager.GetStringForKey(enemyData.mUID + "_QUOTE");
 		    enemyData.mTextureName = enemyDataStrings[2];
-		    enemyData.mHealthModifier = float.Parse(enemyDataStrings[3]);
-		    enemyData.mAttackModifier = float.Parse(enemyDataStrings[4]);
-		    enemyData.mAgilityModifier = float.Parse(enemyDataStrings[5]);
+		    enemyData.mHealthModifier = float.Parse(enemyDataStrings[3], System.Globalization.CultureInfo.InvariantCulture);
+		    enemyData.mAttackModifier = float.Parse(enemyDataStrings[4], System.Globalization.CultureInfo.InvariantCulture);
+		    enemyData.mAgilityModifier = float.Parse(enemyDataStrings[5], System.Globalization.CultureInfo.InvariantCulture);
             string[] allowedRegions = enemyDataStrings[8].Split('|');
             for (int regionIndex=0;regionIndex<allowedRegions.Length;regionIndex++) {
                 enemyData.mRegions.Add(RegionManager.GetInstance().GetRegionDataForUID(allowedRegions[regionIndex]).mEnvironmentType);

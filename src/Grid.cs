@@ -154,6 +154,8 @@ mLevelUpDialogue.SetActive(true);
 				}
 				else {
 					List<Tile> tilesWithMatches = GetTilesWithMatches();
+					if (tilesWithMatches.Count == 0)
+						return;
 					int indexToClick = Random.Range(0,tilesWithMatches.Count);
 					tilesWithMatches[indexToClick].gameObject.SendMessage("ClickTile");
 				}
@@ -566,7 +568,7 @@ mLevelUpDialogue.SetActive(true);
 					}
 
 					//parameters
-					SerializeManager.GetInstance().profile.EvaluateQuest(QuestType.ClearTilesBattle, new string[]{Tile.GetStringFromTileType(pair.Key),Player.GetInstance().mScore.brokenTiles[pair.Key.ToString()].ToString()});
+					SerializeManager.GetInstance().profile.EvaluateQuest(QuestType.ClearTilesBattle, new string[]{Tile.GetStringFromTileType(pair.Key),responsePlayer.mScore.brokenTiles[pair.Key.ToString()].ToString()});
 				}
 			}
 		}

@@ -20,7 +20,6 @@ public class HeroManager : MonoBehaviour {
 			
 			if ( instance == null ) {
 				instance = new GameObject("HeroManager").AddComponent<HeroManager>();
-				instance.gameObject.AddComponent<HeroManager>();
 				instance.InitializeHeroData();
 				
 				DontDestroyOnLoad( instance.gameObject );
@@ -64,7 +63,7 @@ public class HeroManager : MonoBehaviour {
 	public void InitializeHeroData() {
 		TextAsset itemFile = Resources.Load ( "BlockLegendHeroes" ) as TextAsset;
 		
-		string[] itemLines = itemFile.ToString().Split ( '\n' );
+		string[] itemLines = itemFile.ToString().Split ( new char[] {'\n'}, StringSplitOptions.RemoveEmptyEntries );
 		
 		LocalizationManager locMan = LocalizationManager.GetInstance ();
 		

@@ -93,7 +93,7 @@ public class ItemManager : MonoBehaviour
 		// Load the usable items list
 		mUseableItems.Clear();
 		TextAsset asset = Resources.Load("BlockLegendItems") as TextAsset;
-		string[] temp = asset.ToString().Split('\n');
+		string[] temp = asset.ToString().Split(new char[] {'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 		
 		LocalizationManager locManager = LocalizationManager.GetInstance();
 		
@@ -116,7 +116,7 @@ public class ItemManager : MonoBehaviour
 		// Load the equipment items list
 		mEquipmentItems.Clear();
 		TextAsset asset2 = Resources.Load("BlockLegendEquips") as TextAsset;
-		string[] temp2 = asset2.ToString().Split('\n');
+		string[] temp2 = asset2.ToString().Split(new char[] {'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 		
 		for(int counter = 0; counter < temp2.Length; ++counter )
 		{

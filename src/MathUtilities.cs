@@ -9,9 +9,9 @@ public class MathUtilities {
 		float result = UnityEngine.Random.Range(lowerBound, upperBound);
 		
 		if (result < upperExclude && result > 0) {
-			result += UnityEngine.Random.Range(upperExclude - result, upperBound - upperExclude);
+			result += UnityEngine.Random.Range(upperExclude - result, upperBound - result);
 		} else if (result > lowerExclude && result < 0) {
-			result += UnityEngine.Random.Range(lowerBound - lowerExclude, lowerExclude - result);
+			result += UnityEngine.Random.Range(lowerBound - result, lowerExclude - result);
 		}
 		
 		return result;

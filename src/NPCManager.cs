@@ -53,7 +53,7 @@ public class NPCManager : MonoBehaviour
 
 		mNPCData.Clear();
 		TextAsset asset = Resources.Load("BlockLegendNPCs") as TextAsset;
-		string[] temp = asset.ToString().Split('\n');
+		string[] temp = asset.ToString().Split(new char[] {'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 
 		for(int counter = 0; counter < temp.Length; ++counter)
 		{
@@ -77,7 +77,7 @@ public class NPCManager : MonoBehaviour
 
 		mTownNames.Clear();
 		TextAsset asset = Resources.Load("BlockLegendTowns") as TextAsset;
-		string[] temp = asset.ToString().Split('\n');
+		string[] temp = asset.ToString().Split(new char[] {'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 
 		for(int counter = 0; counter < temp.Length; ++counter)
 		{

@@ -699,7 +699,8 @@ public class Player : MonoBehaviour
 
         if (mPlayerMapSprite != null)
         {
-            mPlayerMapSprite.GetComponent<UISprite>().atlas = ((GameObject)Resources.Load(mHeroData.mTextureName + "a")).GetComponent<UIAtlas>();
+            if (Resources.Load(mHeroData.mTextureName + "a") != null)
+                mPlayerMapSprite.GetComponent<UISprite>().atlas = ((GameObject)Resources.Load(mHeroData.mTextureName + "a")).GetComponent<UIAtlas>();
             mPlayerMapSprite.GetComponent<UISpriteAnimation>().namePrefix = mHeroData.mTextureName + "walk";
         }
 
@@ -879,7 +880,7 @@ public class Player : MonoBehaviour
         float checkhitPercentage = UnityEngine.Random.Range(0f, 1f);
         if (mHeroData.mSkill != null && mHeroData.mSkill.mSkillType == SkillType.AgilityBonus)
         {
-            checkhitPercentage = (int)(checkhitPercentage * 0.85f);
+            checkhitPercentage = checkhitPercentage * 0.85f;
         }
         if (checkhitPercentage < evasion)
         {
@@ -1131,7 +1132,7 @@ public class Player : MonoBehaviour
 
         int c = UnityEngine.Random.Range(0, restTotal);
 
-        if (c > 0 && c < mHeroData.mAttackModifier)
+        if (c >= 0 && c < mHeroData.mAttackModifier)
         {
             ++mStrength;
         }
@@ -1141,11 +1142,11 @@ public class Player : MonoBehaviour
         }
         else if (c >= mHeroData.mAttackModifier + mHeroData.mDefenseModifier && c < mHeroData.mAttackModifier + mHeroData.mDefenseModifier + mHeroData.mMagicModifier)
         {
-            ++mAgility;
+            ++mMagic;
         }
         else if (c >= mHeroData.mAttackModifier + mHeroData.mDefenseModifier + mHeroData.mMagicModifier)
         {
-            ++mMagic;
+            ++mAgility;
         }
 
         RecalculateStats();
@@ -1747,7 +1748,7 @@ public class Player : MonoBehaviour
 
                 GameObject txt2 = Instantiate(Grid.GetInstance().mDamageTextPrefab) as GameObject;
                 txt2.GetComponent<UILabel>().color = new Color(0f, 171f / 255f, 1f, 1f);
-                txt2.GetComponent<UILabel>().text = "+" + mLastHeal.ToString();
+                txt2.GetComponent<UILabel>().text = "+" + shield.ToString();
 
                 txt2.transform.parent = GameObject.Find("ShakeGroup").transform;
 

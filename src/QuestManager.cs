@@ -70,7 +70,7 @@ public class QuestManager : MonoBehaviour
 		mQuests.Clear();
 		mHighestTier = 0;
 		TextAsset asset = Resources.Load("BlockLegendQuests") as TextAsset;
-		string[] temp = asset.ToString().Split('\n');
+		string[] temp = asset.ToString().Split(new char[] {'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 
 		for(int counter = 0; counter < temp.Length; ++counter)
 		{

@@ -53,7 +53,7 @@ public class RegionManager : MonoBehaviour
 	{
 		mRegionData.Clear();
 		TextAsset asset = Resources.Load("BlockLegendRegions") as TextAsset;
-		string[] temp = asset.ToString().Split('\n');
+		string[] temp = asset.ToString().Split(new char[] {'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 
 		for(int counter = 0; counter < temp.Length; ++counter)
 		{
@@ -83,7 +83,7 @@ public class RegionManager : MonoBehaviour
 
 		mDeathlist.Clear();
 		TextAsset asset = Resources.Load("BlockLegendDeaths") as TextAsset;
-		string[] temp = asset.ToString().Split('\n');
+		string[] temp = asset.ToString().Split(new char[] {'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 
 		for(int counter = 0; counter < temp.Length; ++counter)
 		{

@@ -220,7 +220,7 @@ public class SerializeManager : MonoBehaviour
             EnemySaveData aEnemySaveData = new EnemySaveData();
 			aEnemySaveData.mGeneratedEnemyData = aEnemy.mGeneratedEnemyData;
 			aEnemySaveData.mHealth = aEnemy.health;
-			aEnemySaveData.mMaxHealth = aEnemy.health;
+			aEnemySaveData.mMaxHealth = aEnemy.mMaxHealth;
 			aEnemySaveData.mAttack = aEnemy.mAttack;
 			aEnemySaveData.mCurrentTurn = aEnemy.mCurrentTurn;
 			aEnemySaveData.mMaxTurn = aEnemy.mMaxTurn;

@@ -340,7 +340,7 @@ public class Tile : MonoBehaviour
 				currentDeviation = xDeviation / 2.0f;
 													
 			
-			path[i] = new Vector3(currentDeviation , yValue,  0.0f);
+			path[i] = new Vector3(rootPosition.x + currentDeviation , yValue,  rootPosition.z);
 		}
 		
 	}

@@ -88,12 +88,14 @@ public class BattleTests
         Assert.Equal(153f * (full - 10) / full, game.Find("EnemyHealthBar").transform.localScale.x, 1);
     }
 
+    // The kill comes 31 s into the battle: too late for the quest of a kill within 30 s.
     [Fact]
     public void DefeatedEnemyGivesEXPByLevelDifferenceAndTheWalkResumes()
     {
         using var game = BoardPlay.Start();
         BoardPlay.Board("SS.....", ".......", ".......", ".......", ".......", ".......", ".....TT");
-        Enemy enemy = game.Battle(0.5f);
+        SerializeManager.GetInstance().profile.mQuests[0] = "QUEST_FASTKILL_2";
+        Enemy enemy = game.Battle(31f);
         Weaken(enemy);
         int exp = 25 + (enemy.mLevel - 1) * 15;
         game.Tap(0, 0);
@@ -102,6 +104,7 @@ public class BattleTests
         Assert.Equal(exp, Hero.mExperience);
         Assert.Equal(enemy.mLevel * 50, Hero.mScore.killScore);
         Assert.Single(Hero.mScore.defeatedMonsters);
+        Assert.DoesNotContain("QUEST_FASTKILL_2", SerializeManager.GetInstance().profile.mBeatenQuests);
         game.Wait(2f);
         Assert.False(game.Active("Enemy"));
         Assert.False(Hero.inBattle);
@@ -166,7 +169,7 @@ public class BattleTests
         game.Wait(0.5f);
         Assert.Equal(starBlocks + 1, SerializeManager.GetInstance().profile.starBlocks);
         Assert.True(game.Active("StarBlockGroup"));
-        Assert.Single(Hero.mScore.defeatedBosses);
+        Assert.Equal(new[] { RegionManager.GetInstance().GetRegionDataForType(EnvironmentType.Forest).mBossID }, Hero.mScore.defeatedBosses);
         game.Wait(3f);
         EnvironmentType region = InGameUIController.GetInstance().mEnvironmentUIController.mCurrentEnvironment;
         Assert.NotEqual(EnvironmentType.Forest, region);

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -91,7 +93,52 @@ namespace BlockLegendsTests
                     EnemyManager.GetInstance().mBossData.Count, RegionManager.GetInstance().mRegionData.Count, NPCManager.GetInstance().mNPCData.Count, RegionManager.GetInstance().mDeathlist.Count });
         }
 
-        // Issue 2's check (and issue 15's job 5): both branches that push a value out of the band, with an asymmetric band.
+        // What the managers loaded: heroes, enemies with their modifiers, items, NPCs, regions, deaths, sounds.
+        static string Loaded()
+        {
+            ItemManager items = ItemManager.GetInstance();
+            return JsonConvert.SerializeObject(new object[] { HeroManager.GetInstance().mHeroData, EnemyManager.GetInstance().mEnemyData, EnemyManager.GetInstance().mBossData,
+                Enumerable.Range(0, items.GetNumUseableItems()).Select(i => items.GetUseableItemForIndex(i).mUID + items.GetUseableItemForIndex(i).mName),
+                Enumerable.Range(0, items.GetNumEquipmentItems()).Select(i => items.GetEquipmentItemForIndex(i).mUID + items.GetEquipmentItemForIndex(i).mName),
+                NPCManager.GetInstance().mNPCData, RegionManager.GetInstance().mRegionData, RegionManager.GetInstance().mDeathlist,
+                AudioManager.GetInstance().mBGMList, AudioManager.GetInstance().mSEList });
+        }
+
+        // The data as a text editor may save it (a newline at the end and a blank line; the sounds' file with CR LF), read on a
+        // device whose culture writes 1,5: the same data loads.
+        [Fact]
+        public void DataEndingInBlankLinesLoadsTheSameWhereTheDecimalSeparatorIsAComma()
+        {
+            string loaded;
+            using (var game = new Game())
+            {
+                loaded = Loaded();
+            }
+            string resources = Engine.ResourcesPath;
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            string copy = Path.Combine(Path.GetTempPath(), "BlockLegendsTests", "Resources");
+            Directory.CreateDirectory(copy);
+            foreach (string file in Directory.GetFiles(resources))
+            {
+                string text = File.ReadAllText(file);
+                File.WriteAllText(Path.Combine(copy, Path.GetFileName(file)), !file.EndsWith(".txt") ? text : file.EndsWith("Audio.txt") ? text.Replace("\n", "\r\n") + "\r\n\r\n" : text + "\n\n");
+            }
+            try
+            {
+                Engine.ResourcesPath = copy;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                using var game = new Game();
+                Assert.Equal(loaded, Loaded());
+            }
+            finally
+            {
+                Engine.ResourcesPath = resources;
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        // Issue 2's check (and issue 15's job 5): both branches that push a value out of the band, with an asymmetric band, and with
+        // a band wider than what is left of the range.
         [Fact]
         public void GetRandomExclusiveStaysInRangeAndOutsideTheExcludedBand()
         {
@@ -101,6 +148,9 @@ namespace BlockLegendsTests
                 float value = MathUtilities.GetRandomExclusive(-10f, 20f, -3f, 5f);
                 Assert.InRange(value, -10f, 20f);
                 Assert.False(value > -3f && value < 5f, value.ToString());
+                value = MathUtilities.GetRandomExclusive(-10f, 10f, -8f, 8f);
+                Assert.InRange(value, -10f, 10f);
+                Assert.False(value > -8f && value < 8f, value.ToString());
             }
         }
     }

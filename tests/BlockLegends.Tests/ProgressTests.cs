@@ -193,7 +193,9 @@ namespace BlockLegendsTests
             Move(game, "SS");
             Assert.True(Foe.health < Foe.mMaxHealth && Hero.mStatusEffects.Count == 1 && Hero.chest > 0 && Foe.mCurrentTurn > 0);
             string run = Run();
+            int maxHealth = Foe.mMaxHealth;
             Relaunch(game);
+            Assert.Equal(maxHealth, JsonConvert.DeserializeObject<SaveGameData>(PlayerPrefs.GetString("SaveGame")).mEnemySave.mMaxHealth);
             Continue(game);
             Assert.Equal(run, Run());
             Assert.Equal("Hera", game.Text("Player1HUDGroup/NameText"));

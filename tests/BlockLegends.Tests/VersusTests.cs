@@ -31,6 +31,7 @@ namespace BlockLegendsTests
 
         static Dictionary<string, int> Broken(string type, int count) => new Dictionary<string, int> { { type, count } };
 
+        // A battle-tiles quest counts each player's own blocks.
         [Fact]
         public void TwoPlayersAreSetUpFromTheSettingsAndBreakBlocksForThemselvesWithTheirOwnKeys()
         {
@@ -41,6 +42,7 @@ namespace BlockLegendsTests
             Assert.Equal("Lv 5", game.Text("Player2HUDGroup/LevelText"));
             Assert.True(two.mStrength + two.mVitality + two.mAgility + two.mMagic > 12);
             Assert.Equal(two.maxHealth + "/" + two.maxHealth, game.Text("Player2HUDGroup/HealthText"));
+            SerializeManager.GetInstance().profile.mQuests[0] = "QUEST_MAGICBATTLE_2";
             Rows("HDDC", "SMC", "SC", "C");
             game.Press("RightArrow");
             game.Press("X");
