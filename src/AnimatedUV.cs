@@ -13,8 +13,8 @@ public class AnimatedUV : MonoBehaviour
         if (renderer.enabled)
         {
             // Don't scroll if it's not on screen
-            mPosition += 0.3f * Time.deltaTime; 
-            renderer.materials[0].mainTextureOffset = new Vector2(-mPosition, mPosition * 2);
+            mPosition += uvAnimationRate.x * Time.deltaTime; 
+            renderer.materials[materialIndex].mainTextureOffset = new Vector2(-mPosition, mPosition * 2);
 
             if (mPosition > 1)
             {

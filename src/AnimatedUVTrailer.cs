@@ -14,7 +14,7 @@ public class AnimatedUVTrailer : MonoBehaviour
         {
             // Don't scroll if it's not on screen
             mPosition += .1f*Time.deltaTime; 
-            renderer.materials[0].mainTextureOffset = new Vector2(-mPosition, mPosition*2);
+            renderer.materials[materialIndex].mainTextureOffset = new Vector2(-mPosition, mPosition*2);
 
             if( mPosition > 1 )
             {

@@ -38,9 +38,9 @@ public class BLLocalize : MonoBehaviour
 
 		string key = string.Empty;
 
-		if( label != null )
+		if( label != null && mKey.Equals( string.Empty ) )
 		{
-			key = label.text;
+			mKey = label.text;
 		}
 
 		// Use a fed key, if we have one.

@@ -420,7 +420,7 @@ public class CustomizationUIController : MonoBehaviour
 		{
 			int itemCost2 = int.Parse(mItemPortraits[i].transform.Find("StarCost").GetComponent<UILabel>().text);
 			
-			if ((itemCost2 <= totalBlocks || itemCost2 <= itemCost) && !mSelectedItemUID.Equals(mItemPortraits[i].transform.Find("ItemIcon").GetComponent<ItemPortraitScript>().mItemUID))
+			if (itemCost2 <= totalBlocks + itemCost && !mSelectedItemUID.Equals(mItemPortraits[i].transform.Find("ItemIcon").GetComponent<ItemPortraitScript>().mItemUID))
 			{
 				mItemPortraits[i].transform.Find("ItemIcon").GetComponent<UISprite>().color = Color.white;
 				mItemPortraits[i].transform.Find("ItemIcon").collider.enabled = true;
@@ -436,7 +436,7 @@ public class CustomizationUIController : MonoBehaviour
 		{
 			int itemCost2 = int.Parse(mEquipPortraits[i].transform.Find("StarCost").GetComponent<UILabel>().text);
 			
-			if ((itemCost2 <= totalBlocks || itemCost2 <= equipCost) && !mSelectedEquipUID.Equals(mEquipPortraits[i].transform.Find("ItemIcon").GetComponent<ItemPortraitScript>().mItemUID))
+			if (itemCost2 <= totalBlocks + equipCost && !mSelectedEquipUID.Equals(mEquipPortraits[i].transform.Find("ItemIcon").GetComponent<ItemPortraitScript>().mItemUID))
 			{
 				mEquipPortraits[i].transform.Find("ItemIcon").GetComponent<UISprite>().color = Color.white;
 				mEquipPortraits[i].transform.Find("ItemIcon").collider.enabled = true;
@@ -716,12 +716,12 @@ public class CustomizationUIController : MonoBehaviour
 
 		if (mCharacterGroup.gameObject.GetComponent<iTween>() != null)
 		{
-			Object.DestroyImmediate(gameObject.GetComponent<iTween>());
+			Object.DestroyImmediate(mCharacterGroup.gameObject.GetComponent<iTween>());
 		}
 		
 		if (mRegionGroup.gameObject.GetComponent<iTween>() != null)
 		{
-			Object.DestroyImmediate(gameObject.GetComponent<iTween>());
+			Object.DestroyImmediate(mRegionGroup.gameObject.GetComponent<iTween>());
 		}
 		
 		if (inbShow)
@@ -858,7 +858,7 @@ public class CustomizationUIController : MonoBehaviour
 		
 		if (mHeroPortraits[mSelectedHeroIndex].gameObject.GetComponent<iTween>() != null)
 		{
-			Object.DestroyImmediate(gameObject.GetComponent<iTween>());
+			Object.DestroyImmediate(mHeroPortraits[mSelectedHeroIndex].gameObject.GetComponent<iTween>());
 		}
 		
 		iTween.ScaleTo(mHeroPortraits[mSelectedHeroIndex], iTween.Hash("x", kNormalXSize + 0.6f, "y", kNormalYSize + 0.6f, "time", 0.1f, "easetype", iTween.EaseType.linear));
@@ -906,7 +906,7 @@ public class CustomizationUIController : MonoBehaviour
 		
 		if (mRegionItems[mSelectedRegion].gameObject.GetComponent<iTween>() != null)
 		{
-			Object.DestroyImmediate(gameObject.GetComponent<iTween>());
+			Object.DestroyImmediate(mRegionItems[mSelectedRegion].gameObject.GetComponent<iTween>());
 		}
 		
 		iTween.ScaleTo(mRegionItems[mSelectedRegion], iTween.Hash("x", kNormalXSize + 0.6f, "y", kNormalYSize + 0.6f, "time", 0.1f, "easetype", iTween.EaseType.linear));
@@ -925,7 +925,7 @@ public class CustomizationUIController : MonoBehaviour
 		if (SerializeManager.GetInstance().profile.mUnlockedCharacters.Contains(heroData.mUID))
 		{
 			string description = heroData.mDescription;
-			description.Replace('|', 'n');
+			description = description.Replace('|', '\n');
 			mPlayerDescription.GetComponent<UILabel>().text = description;
 			
 			// Get the skill information
@@ -1170,7 +1170,7 @@ public class CustomizationUIController : MonoBehaviour
 					
 					if (mHeroPortraits[mSelectedHeroIndex].gameObject.GetComponent<iTween>() != null)
 					{
-						Object.DestroyImmediate(gameObject.GetComponent<iTween>());
+						Object.DestroyImmediate(mHeroPortraits[mSelectedHeroIndex].gameObject.GetComponent<iTween>());
 					}
 					
 					iTween.ScaleTo(mHeroPortraits[mSelectedHeroIndex], iTween.Hash("x", kNormalXSize + 0.6f, "y", kNormalYSize + 0.6f, "time", 0.1f, "easetype", iTween.EaseType.linear));
@@ -1195,7 +1195,7 @@ public class CustomizationUIController : MonoBehaviour
 				
 					if (mRegionItems[mSelectedRegion].gameObject.GetComponent<iTween>() != null)
 					{
-						Object.DestroyImmediate(gameObject.GetComponent<iTween>());
+						Object.DestroyImmediate(mRegionItems[mSelectedRegion].gameObject.GetComponent<iTween>());
 					}
 					
 					iTween.ScaleTo(mRegionItems[mSelectedRegion], iTween.Hash("x", kNormalXSize + 0.6f, "y", kNormalYSize + 0.6f, "time", 0.1f, "easetype", iTween.EaseType.linear));
@@ -1230,7 +1230,7 @@ public class CustomizationUIController : MonoBehaviour
 					
 					if (mHeroPortraits[mSelectedHeroIndex].gameObject.GetComponent<iTween>() != null)
 					{
-						Object.DestroyImmediate(gameObject.GetComponent<iTween>());
+						Object.DestroyImmediate(mHeroPortraits[mSelectedHeroIndex].gameObject.GetComponent<iTween>());
 					}
 					
 					iTween.ScaleTo(mHeroPortraits[mSelectedHeroIndex], iTween.Hash("x", kNormalXSize + 0.6f, "y", kNormalYSize + 0.6f, "time", 0.1f, "easetype", iTween.EaseType.linear));
@@ -1258,7 +1258,7 @@ public class CustomizationUIController : MonoBehaviour
 				
 					if (mRegionItems[mSelectedRegion].gameObject.GetComponent<iTween>() != null)
 					{
-						Object.DestroyImmediate(gameObject.GetComponent<iTween>());
+						Object.DestroyImmediate(mRegionItems[mSelectedRegion].gameObject.GetComponent<iTween>());
 					}
 					
 					iTween.ScaleTo(mRegionItems[mSelectedRegion], iTween.Hash("x", kNormalXSize + 0.6f, "y", kNormalYSize + 0.6f, "time", 0.1f, "easetype", iTween.EaseType.linear));

@@ -330,6 +330,11 @@ public class GameOverController : MonoBehaviour
                         GameObject monsterIconPrefab = mPageGroups[mCurrentPageIndex].transform.Find("MonsterGrid").Find("MonsterPrefab").gameObject;
                         Vector3 monsterIconReferencePosition = monsterIconPrefab.transform.localPosition;
 
+                        if (currentScore.defeatedMonsters.Count == 0)
+                        {
+                            monsterIconPrefab.SetActive(false);
+                        }
+
                         for (int itemIndex = 0; itemIndex < currentScore.defeatedMonsters.Count; itemIndex++)
                         {
                             if (itemIndex > 30)
@@ -395,7 +400,8 @@ public class GameOverController : MonoBehaviour
 
                     npcIconPrefab.transform.parent.GetComponent<UIGrid>().repositionNow = true;
 
-                    npcIconPrefab.SetActive(false);
+                    if (currentScore.metNPCS.Count == 0)
+                        npcIconPrefab.SetActive(false);
                 }
                 break;
             default:

@@ -49,6 +49,10 @@ public class HelpController : MonoBehaviour {
 					mHelpGroups[mHelpGroupIndex].transform.GetChild ( i ).gameObject.SetActive( ( i == 0 ) );
 				}
 			}	
+			mHelpPageIndex = 0;
+			mBackButton.SetActive ( false );
+			mNextButton.SetActive ( mHelpPages.Count > 1 );
+			UpdatePageLabel();
 		}
 	}
 	

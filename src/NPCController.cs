@@ -547,7 +547,7 @@ public class NPCController : MonoBehaviour
 				mNPCOptions[i].transform.Find("ChoiceIcon").GetComponent <UISprite>().color = Color.red;
 				mNPCOptions[i].transform.Find("NPCChoiceBG").GetComponent <NPCChoice>().collider.enabled = false;				
 			}
-			else
+			else if (mNPCData.mNPCType != NPCType.Advice)
             {
 				mNPCOptions[i].transform.Find("ChoiceIcon").GetComponent <UISprite>().color = Color.white;
 				mNPCOptions[i].transform.Find("NPCChoiceBG").GetComponent <NPCChoice>().collider.enabled = true;
@@ -736,8 +736,8 @@ public class NPCController : MonoBehaviour
 						}
 						else
                         {					
-							gambleResultString = "-" + (Player.GetInstance().gold/2).ToString();
-							Player.GetInstance().gold -= Player.GetInstance().gold/2;
+							gambleResultString = "-" + ((Player.GetInstance().gold - choice.mCost)/2).ToString();
+							Player.GetInstance().gold -= (Player.GetInstance().gold - choice.mCost)/2;
 						}		
 
 						gambleResultString += " Gold";

@@ -7,11 +7,11 @@ public class OnDeviceDebugGenerator : MonoBehaviour {
 	int mStationaryCount;
 
 	bool IsDebugTouch() {
-		if(Input.touchCount<3) return false;
+		if(Input.touchCount<3) { mStationaryCount = 0; return false; }
 
 		int touchCount = 0;
 		foreach(var touch in Input.touches) {
-			if(touch.phase != TouchPhase.Stationary) break;
+			if(touch.phase != TouchPhase.Stationary) { mStationaryCount = 0; break; }
 
 			touchCount++;
 			if(touchCount<3) continue;

@@ -104,9 +104,6 @@ public class OnDeviceDebugItem_Menu : OnDeviceDebugItem {
 
 	public string mAddStars = "0";
 
-	// Use this for initialization
-	void Start() {}
-
 	// Update is called once per frame
 	void Update() {}
 

@@ -11,7 +11,6 @@ public class SocialMediaManager : MonoBehaviour {
             if (instance == null) {
                 GameObject obj = new GameObject ("SocialMediaManager");
                 instance = obj.AddComponent<SocialMediaManager>();
-                instance.gameObject.AddComponent<SocialMediaManager> ();
                 DontDestroyOnLoad (instance.gameObject);
             }
         }
@@ -36,7 +35,7 @@ public class SocialMediaManager : MonoBehaviour {
         message += " http://short.example/game-android ";
 
         string tweetURL = "http://twitter.com/share?text=";
-        message = message.Replace (" ", "%20");
+        message = System.Uri.EscapeDataString (message);
 
         tweetURL += message;
 

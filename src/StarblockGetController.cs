@@ -33,6 +33,9 @@ public class StarblockGetController : MonoBehaviour {
 		mStarBlockIcon.transform.localEulerAngles = new Vector3 (0.0f, 0.0f, 0.0f);
         mStarBlockIcon.transform.eulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
 
+		while (mBackground.GetComponent<TweenAlpha>() != null) {
+			DestroyImmediate(mBackground.GetComponent<TweenAlpha>());
+		}
 		TweenAlpha aTweenAlpha = mBackground.AddComponent<TweenAlpha> ();
 		aTweenAlpha.to = 0.5f;
         aTweenAlpha.duration = kShowTime;

@@ -158,7 +158,7 @@ namespace BlockLegendsTests
             Assert.Equal("Potion", game.Text("SelectedItemName"));
             Assert.Equal("Restores 30% of your max HP.", game.Text("SelectedItemDescription"));
             Assert.Equal("-1", game.Text("StarBlockCostText"));
-            Assert.False(Commands.Click("ItemIcon#2"));
+            Assert.True(game.Find("ItemIcon#2").GetComponent<Collider>().enabled);
             game.Click("ItemIcon#5");
             Assert.Equal("Steel Sword", game.Text("SelectedEquipName"));
             Assert.Equal("-4", game.Text("StarBlockCostText"));

@@ -129,12 +129,14 @@ namespace BlockLegendsTests
             Assert.Equal(Enumerable.Range(6, 34).Select(i => "Line " + i), game.Text("DialogueHistoryText").Split('\n'));
         }
 
-        // A region cleared as a boss's defeat clears it; a save made as the game makes one when it is put aside.
+        // A region cleared as a boss's defeat clears it, an NPC met as talking to it meets it; a save made as the game makes one
+        // when it is put aside.
         [Fact]
         public void GameOverPagesStepToTheTallyWhoseButtonsShareAndGoToTheTitle()
         {
             using var game = Play();
             UI.FinishMap();
+            Hero.mScore.metNPCS.Add("NPC_MERCHANT");
             game.Battle();
             SerializeManager.GetInstance().SaveGame();
             Die(game);
@@ -152,6 +154,7 @@ namespace BlockLegendsTests
             Assert.Equal("Battle score: 0", game.Text("KillsPage/Score"));
             game.Click("GameOverNextButton");
             Assert.True(game.Active("PeoplePage"));
+            Assert.Equal(NPCManager.GetInstance().GetNPCFromUID("NPC_MERCHANT").mTextureName, game.Find("NPCIcon")?.GetComponent<UISprite>().spriteName);
             game.Click("GameOverBackButton");
             Assert.True(game.Active("KillsPage") && !game.Active("PeoplePage"));
             game.Click("SkipButton");

@@ -109,13 +109,18 @@ public class TitleTests
         Assert.False(game.Active("CollectionGroup"));
     }
 
+    // Also a label that holds its key as its text, with no key of its own, as a scene may have one.
     [Fact]
     public void OptionsLanguageRelabelsInItsFontAndIsKept()
     {
         using var game = new Game();
+        UILabel keyAsText = new GameObject("KeyAsText").AddComponent<UILabel>();
+        keyAsText.text = game.Find("StartLabel").GetComponent<BLLocalize>().mKey;
+        keyAsText.gameObject.AddComponent<BLLocalize>();
         game.Click("OptionsButtonBG");
         game.Click("JapaneseButton");
         Assert.Equal("スタート", game.Text("StartLabel"));
+        Assert.Equal("スタート", keyAsText.text);
         Assert.Equal("オプション", game.Text("OptionsTitle"));
         Assert.Equal("JapaneseFont", game.Find("StartLabel").GetComponent<UILabel>().font.name);
         Assert.Equal(0.95f, game.Find("StartLabel").transform.localScale.x, 3);

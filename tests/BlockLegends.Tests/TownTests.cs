@@ -204,7 +204,7 @@ namespace BlockLegendsTests
             var bets = new (string win, string lose, Func<int> value, int won, int lost)[]
             {
                 ("+5 Starblocks", "-5 Starblocks", () => Profile.starBlocks, 15, 5),
-                ("+500 Gold", "-500 Gold", () => Hero.gold, 1400, 400),
+                ("+75 Gold", "-25 Gold", () => Hero.gold, 125, 25),
                 ("+20 Experience", "-20 Experience", () => Hero.mExperience, 60, 20),
             };
             HashSet<string> results = new HashSet<string>();
@@ -212,7 +212,7 @@ namespace BlockLegendsTests
             {
                 var bet = bets[round % 3];
                 Profile.starBlocks = 10;
-                Hero.gold = 1000;
+                Hero.gold = 150;
                 Hero.mExperience = 40;
                 Town(game, "NPC_GAMBLER");
                 Assert.Equal(new[] { "Bet Starblocks\n100 Gold", "Bet Gold\n100 Gold", "Bet Experience\n100 Gold" }[round % 3], Offer(game, round % 3)[0]);
@@ -246,7 +246,9 @@ namespace BlockLegendsTests
             using var game = Play(50);
             Town(game, "NPC_OLDMAN");
             Assert.Equal(new[] { "Advice\n0 Gold", "So I guess I'm like, completely useless. Sorry brah!" }, Offer(game, 0).Take(2));
-            Buy(game, 0);
+            Assert.False(Commands.Click("NPCOption0/NPCChoiceBG"));
+            game.Click("LeaveTownButton");
+            Assert.False(game.Active("NPCGroup"));
             Assert.Equal(50, Hero.gold);
             Assert.True(Hero.itemID == "" && Hero.equipmentID == "" && Hero.mStatusEffects.Count == 0);
         }
