@@ -700,7 +700,9 @@ public class Player : MonoBehaviour
         if (mPlayerMapSprite != null)
         {
             if (Resources.Load(mHeroData.mTextureName + "a") != null)
+            {
                 mPlayerMapSprite.GetComponent<UISprite>().atlas = ((GameObject)Resources.Load(mHeroData.mTextureName + "a")).GetComponent<UIAtlas>();
+            }
             mPlayerMapSprite.GetComponent<UISpriteAnimation>().namePrefix = mHeroData.mTextureName + "walk";
         }
 

@@ -129,7 +129,7 @@ namespace BlockLegendsTests
             Assert.Equal(Enumerable.Range(6, 34).Select(i => "Line " + i), game.Text("DialogueHistoryText").Split('\n'));
         }
 
-        // A region cleared as a boss's defeat clears it, an NPC met as talking to it meets it; a save made as the game makes one
+        // A region cleared as a boss's defeat clears it, an NPC recorded as met as talking to one records it; a save made as the game makes one
         // when it is put aside.
         [Fact]
         public void GameOverPagesStepToTheTallyWhoseButtonsShareAndGoToTheTitle()
