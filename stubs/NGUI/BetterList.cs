@@ -1,6 +1,5 @@
 // Stand-in for NGUI's BetterList (the NGUI UI library can't be had here): a growable array whose
 // buffer and size are open, as the widgets' OnFill fills them.
-using UnityEngine;
 
 public class BetterList<T>
 {
@@ -10,7 +9,6 @@ public class BetterList<T>
 	public T this[int i]
 	{
 		get { return buffer[i]; }
-		set { buffer[i] = value; }
 	}
 
 	public void Add(T item)

@@ -44,8 +44,8 @@ public class UISlicedSprite : UISprite
 		// Column edges x from 0 to 1 and row edges y from 0 down to -1, in widget units.
 		Vector2[] v = new Vector2[4];
 		Vector2[] u = new Vector2[4];
-		v[0] = new Vector2(0f, 0f);
-		v[1] = new Vector2(0f, 0f);
+		v[0] = Vector2.zero;
+		v[1] = Vector2.zero;
 		v[2] = new Vector2(1f, -1f);
 		v[3] = new Vector2(1f, -1f);
 

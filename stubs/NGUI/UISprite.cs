@@ -97,7 +97,7 @@ public class UISprite : UIWidget
 	public Vector2 GetTextureDimensions()
 	{
 		Texture tex = mainTexture;
-		return (tex != null) ? new Vector2(tex.width, tex.height) : new Vector2(0f, 0f);
+		return (tex != null) ? new Vector2(tex.width, tex.height) : Vector2.zero;
 	}
 
 	// Scales the widget to the sprite's size in pixels.

@@ -69,11 +69,6 @@ namespace UnityEngine
             return mGameObject.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return mGameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
         public void SendMessage(string methodName)
         {
             mGameObject.SendMessage(methodName);
@@ -143,6 +138,5 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone;
     }
 }

@@ -45,7 +45,6 @@ namespace UnityEngine
 
         /// <summary>Where logs, opened addresses and exceptions are printed (nothing when null).</summary>
         public static Action<string> Output;
-        public static readonly List<string> Logs = new List<string>();
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static readonly List<string> OpenedURLs = new List<string>();
         public static readonly List<string> PlayedClips = new List<string>();
@@ -181,7 +180,6 @@ namespace UnityEngine
             sMouseNext = sMouseDown = false;
             sButtonNext = sButtonThisFrame = sTextNext = sTextThisFrame = null;
             GUIControls = new List<string>();
-            Logs.Clear();
             Exceptions.Clear();
             OpenedURLs.Clear();
             PlayedClips.Clear();
@@ -470,11 +468,6 @@ namespace UnityEngine
             sPendingLevel = name;
         }
 
-        internal static string SceneName(int index)
-        {
-            return index >= 0 && index < sScenes.Count ? sScenes[index].Key : null;
-        }
-
         static void LoadLevelNow(string name)
         {
             int index = sScenes.FindIndex(s => s.Key == name);
@@ -674,15 +667,15 @@ namespace UnityEngine
             {
                 return false;
             }
-            MethodInfo none = null;
+            MethodInfo parameterless = null;
             foreach (MethodInfo m in methods)
             {
                 ParameterInfo[] ps = m.GetParameters();
                 if (ps.Length == 0)
                 {
-                    if (none == null)
+                    if (parameterless == null)
                     {
-                        none = m;
+                        parameterless = m;
                     }
                 }
                 else if (value != null && ps[0].ParameterType.IsInstanceOfType(value))
@@ -691,9 +684,9 @@ namespace UnityEngine
                     return true;
                 }
             }
-            if (none != null)
+            if (parameterless != null)
             {
-                Invoke(c, none, null);
+                Invoke(c, parameterless, null);
                 return true;
             }
             ParameterInfo p = methods[0].GetParameters()[0];
@@ -745,7 +738,6 @@ namespace UnityEngine
 
         internal static void Log(string line)
         {
-            Logs.Add(line);
             if (Output != null)
             {
                 Output(line);

@@ -19,12 +19,6 @@ namespace UnityEngine
 
     public sealed class GUILayoutOption
     {
-        internal readonly float mHeight;
-
-        internal GUILayoutOption(float height)
-        {
-            mHeight = height;
-        }
     }
 
     public static class GUI
@@ -83,7 +77,7 @@ namespace UnityEngine
 
         public static GUILayoutOption Height(float height)
         {
-            return new GUILayoutOption(height);
+            return new GUILayoutOption();
         }
 
         public static void Label(string text, params GUILayoutOption[] options)

@@ -165,11 +165,6 @@ namespace UnityEngine
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         // Calls the method on every component of an active object, whatever its visibility, also when it is declared on a
         // base class; a method without a parameter is called even when a value is sent.
         public void SendMessage(string methodName, object value, SendMessageOptions options)

@@ -108,10 +108,10 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Component nc = (Component)Activator.CreateInstance(c.GetType(), true);
-                nc.mGameObject = copy;
-                copy.mComponents.Add(nc);
-                map[c] = nc;
+                Component componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+                componentCopy.mGameObject = copy;
+                copy.mComponents.Add(componentCopy);
+                map[c] = componentCopy;
             }
             foreach (Transform child in original.transform.mChildren.ToArray())
             {

@@ -26,7 +26,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return Engine.kFrameTime; } }
         public static float smoothDeltaTime { get { return Engine.kFrameTime; } }
-        public static float time { get { return (float)Engine.sTime; } }
     }
 
     public static class Random
@@ -73,16 +72,10 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
 
         public static void LoadLevel(string name)
         {
             Engine.RequestLevel(name);
-        }
-
-        public static void LoadLevel(int index)
-        {
-            Engine.RequestLevel(Engine.SceneName(index));
         }
 
         public static void OpenURL(string url)

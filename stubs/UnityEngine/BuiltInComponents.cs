@@ -7,15 +7,13 @@ namespace UnityEngine
     {
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public float orthographicSize = 1f;
-        public bool orthographic = true;
 
         public static Camera main
         {
             get
             {
-                foreach (Object o in FindObjectsOfType(typeof(Camera)))
+                foreach (Camera cam in FindObjectsOfType(typeof(Camera)))
                 {
-                    Camera cam = (Camera)o;
                     if (cam.enabled && cam.tag == "MainCamera")
                     {
                         return cam;
@@ -47,11 +45,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material[] materials = new Material[] { new Material() };
-
-        public Material material
-        {
-            get { return materials[0]; }
-        }
     }
 
     public class Collider : Component
