@@ -20,19 +20,19 @@ public static class BoardPlay
     // '.' is a filler block that matches none of its neighbours.
     public static void Board(params string[] rows)
     {
-        char[,] b = new char[7, 7];
+        char[,] letters = new char[Grid.kNumCols, Grid.kNumRows];
         char At(int x, int y)
         {
-            char c = x < 0 || y < 0 || x > 6 || y > 6 ? ' ' : b[x, y] != '\0' ? b[x, y] : rows[y][x];
+            char c = x < 0 || y < 0 || x >= Grid.kNumCols || y >= Grid.kNumRows ? ' ' : letters[x, y] != '\0' ? letters[x, y] : rows[y][x];
             return c == 'X' ? 'S' : c;
         }
-        for (int y = 0; y < 7; y++)
+        for (int y = 0; y < Grid.kNumRows; y++)
         {
-            for (int x = 0; x < 7; x++)
+            for (int x = 0; x < Grid.kNumCols; x++)
             {
-                b[x, y] = rows[y][x] != '.' ? rows[y][x] : "TDHMCS".First(t => t != At(x - 1, y) && t != At(x, y - 1) && t != At(x + 1, y) && t != At(x, y + 1));
+                letters[x, y] = rows[y][x] != '.' ? rows[y][x] : "TDHMCS".First(t => t != At(x - 1, y) && t != At(x, y - 1) && t != At(x + 1, y) && t != At(x, y + 1));
                 Tiles[x, y].SetTileType((TileType)"CTMSHD".IndexOf(At(x, y)));
-                Tiles[x, y].mbSpecial = b[x, y] == 'X';
+                Tiles[x, y].mbSpecial = letters[x, y] == 'X';
             }
         }
     }

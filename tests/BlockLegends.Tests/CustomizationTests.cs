@@ -50,7 +50,7 @@ namespace BlockLegendsTests
             return stars;
         }
 
-        static VersusSettings Versus() => JsonConvert.DeserializeObject<VersusSettings>(PlayerPrefs.GetString("VSSettings"));
+        static VersusSettings SavedVersusSettings() => JsonConvert.DeserializeObject<VersusSettings>(PlayerPrefs.GetString("VSSettings"));
 
         [Fact]
         public void HeroesShowStatsOrLockAndCostAndAreChosenByArrowsAndPortraits()
@@ -345,7 +345,7 @@ namespace BlockLegendsTests
             game.Click("VSHumanButtonBG");
             game.Wait(0.5f);
             Assert.Equal("MainGameVS", game.Scene);
-            VersusSettings settings = Versus();
+            VersusSettings settings = SavedVersusSettings();
             Assert.False(settings.mbVSCPU);
             Assert.Equal(new string[] { "CHAR_HERO", "CHAR_HERA" }, settings.mPlayerIDs);
             Assert.Equal(new int[] { 5, 5 }, settings.mPlayerLevels);
@@ -365,13 +365,13 @@ namespace BlockLegendsTests
             game.Press("X");
             game.Wait(0.5f);
             Assert.Equal("MainGameVS", game.Scene);
-            Assert.True(Versus().mbVSCPU);
-            Assert.Equal(new int[] { 5, 5 }, Versus().mPlayerLevels);
+            Assert.True(SavedVersusSettings().mbVSCPU);
+            Assert.Equal(new int[] { 5, 5 }, SavedVersusSettings().mPlayerLevels);
             game.Load("CustomizationScreenVS");
             game.Click("VSBossButtonBG");
             game.Wait(0.5f);
-            Assert.True(Versus().mbVSCPU);
-            Assert.Equal(new int[] { 5, 10 }, Versus().mPlayerLevels);
+            Assert.True(SavedVersusSettings().mbVSCPU);
+            Assert.Equal(new int[] { 5, 10 }, SavedVersusSettings().mPlayerLevels);
             game.Load("CustomizationScreenVS");
             game.Press("Z");
             game.Wait(0.5f);

@@ -137,7 +137,7 @@ namespace BlockLegendsTests
             }
         }
 
-        // Issue 2's check (and issue 15's job 5): both branches that push a value out of the band, with an asymmetric band, and with
+        // Both branches that push a value out of the band, with an asymmetric band, and with
         // a band wider than what is left of the range.
         [Fact]
         public void GetRandomExclusiveStaysInRangeAndOutsideTheExcludedBand()

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BlockLegendsStart;
 using UnityEngine;
 using Xunit;
 
@@ -141,13 +140,13 @@ namespace BlockLegendsTests
                 game.Tap(3, 2);
                 game.Wait(1.5f);
                 HashSet<(int, int)> broken = new HashSet<(int, int)>();
-                for (int x = 0; x < 7; x++)
-                    for (int y = 0; y < 7; y++)
+                for (int x = 0; x < Grid.kNumCols; x++)
+                    for (int y = 0; y < Grid.kNumRows; y++)
                         if (before[x, y].matched) broken.Add((x, y));
                 return broken;
             }
-            var row = Enumerable.Range(0, 7).Select(x => (x, 2)).ToHashSet();
-            var column = Enumerable.Range(0, 7).Select(y => (3, y)).ToHashSet();
+            var row = Enumerable.Range(0, Grid.kNumCols).Select(x => (x, 2)).ToHashSet();
+            var column = Enumerable.Range(0, Grid.kNumRows).Select(y => (3, y)).ToHashSet();
             Assert.Equal(row, Bomb("ITEM_ROWBOMB"));
             Assert.Equal(column, Bomb("ITEM_COLUMNBOMB"));
             Assert.Equal(row.Union(column).ToHashSet(), Bomb("ITEM_CROSSBOMB"));

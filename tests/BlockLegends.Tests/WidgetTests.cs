@@ -12,7 +12,7 @@ namespace BlockLegendsTests
             return Game.NewRun(null, 0.5f);
         }
 
-        static void Debug(Game game, params string[] buttons)
+        static void PressDebugButtons(Game game, params string[] buttons)
         {
             foreach (string button in buttons)
             {
@@ -117,15 +117,15 @@ namespace BlockLegendsTests
             game.Press("d");
             game.Wait(0.05f);
             Assert.DoesNotContain("Button: Kill Enemy", Engine.GUIControls);
-            Debug(game, "Heal Shields", "Give Gold");
+            PressDebugButtons(game, "Heal Shields", "Give Gold");
             Assert.Equal(player.maxShield + "/" + player.maxShield, game.Text("ShieldText"));
             Assert.Equal("1000", game.Text("GoldText"));
-            Debug(game, "Kill HP");
+            PressDebugButtons(game, "Kill HP");
             Assert.Equal(0, player.health);
             Assert.True(game.Active("GameOverGroup"));
-            Debug(game, "Heal HP");
+            PressDebugButtons(game, "Heal HP");
             Assert.Equal(player.maxHealth, player.health);
-            Debug(game, "close");
+            PressDebugButtons(game, "close");
             Assert.Empty(Engine.GUIControls);
         }
 
@@ -134,22 +134,22 @@ namespace BlockLegendsTests
         {
             using var game = InGame();
             game.Press("d");
-            Debug(game, "Spawn Town");
+            PressDebugButtons(game, "Spawn Town");
             Assert.Empty(Engine.GUIControls);
             Assert.True(game.Active("NPCGroup"));
             game.Click("LeaveTownButton");
             game.Wait(1f);
             game.Press("d");
-            Debug(game, "Spawn Enemy");
+            PressDebugButtons(game, "Spawn Enemy");
             game.Wait(1f);
             Assert.True(Player.GetInstance().inBattle && !Enemy.GetInstance().mbIsBoss);
             game.Press("d");
-            Debug(game, "Kill Enemy", "close");
+            PressDebugButtons(game, "Kill Enemy", "close");
             Assert.Equal("HP 0/", game.Text("EnemyHealth").Substring(0, 5));
             game.Wait(4f);
             Assert.False(Player.GetInstance().inBattle);
             game.Press("d");
-            Debug(game, "Spawn Boss");
+            PressDebugButtons(game, "Spawn Boss");
             game.Wait(1f);
             Assert.True(Enemy.GetInstance().mbIsBoss);
             Assert.Equal(EnemyManager.GetInstance().GetBossDataForUID("BOSS_TREANT").mName, game.Text("EnemyName"));
@@ -161,7 +161,7 @@ namespace BlockLegendsTests
         {
             using var game = InGame();
             game.Press("d");
-            Debug(game, "Activate Dungeon");
+            PressDebugButtons(game, "Activate Dungeon");
             Assert.True(InGameUIController.GetInstance().InDungeon());
             game.Load("MainGame");
             game.Wait(0.5f);
@@ -172,7 +172,7 @@ namespace BlockLegendsTests
                 tile.mbSpecial = false;
             }
             game.Press("d");
-            Debug(game, "AutoPlay", "close");
+            PressDebugButtons(game, "AutoPlay", "close");
             game.Wait(3f);
             Assert.Equal(2, Player.GetInstance().mLevel);
             Assert.False(game.Active("LevelUpDialogueGroup"));
