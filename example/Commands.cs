@@ -1,9 +1,8 @@
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// What a player does, as Unity's input would deliver it: clicks reach an active object that has no disabled collider

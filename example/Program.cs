@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The start: does Unity's part. It builds the scenes in their build order, loads the first one, runs the frames and

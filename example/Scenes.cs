@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>The build order of the scenes, each with its builder, and the prefabs the scripts Resources.Load.</summary>
     public static class Scenes

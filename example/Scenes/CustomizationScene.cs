@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The CustomizationScreen scene: "CustomizationGroup" with CustomizationUIController and everything it reads. The hero

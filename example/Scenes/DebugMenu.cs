@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The on-device debug menu as the title, customization and game scenes hold it: an object with OnDeviceDebugGenerator

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The help dialogue that HelpController drives (InGameHelpController in the game): a dimming background, and the window

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The item effects UseableItem loads with Resources.Load. Each is inactive: the item sets its callback on the copy and

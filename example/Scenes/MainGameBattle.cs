@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>The battle's enemy (monster, sub-boss with its mobs, boss with its props) and the players' HUDs.</summary>
     public static partial class MainGameScene

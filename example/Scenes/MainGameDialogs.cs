@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>The dialogues of the game: the town, the level-up choice, the status screen and the game over pages.</summary>
     public static partial class MainGameScene

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The MainGame scene (and MainGameVS, the same board for two players): the battle view in "ShakeGroup" (the walking

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The options screen, on the title and (inGame) as the game's menu: the inactive "OptionsGroup" with OptionsController.
@@ -42,7 +42,7 @@ namespace BlockLegendsStart
                 SceneKit.LabeledButton(move, "ResetProfileButton", group, "ResetProfileButton", "OPTIONS_RESETPROFILE").At(0f, -100f);
             }
 
-            // Rebinding keys is out of scope: the button is there for the keyboard walk, with nothing to call.
+            // Nothing in the game rebinds keys: the button is there for the keyboard walk, with nothing to call.
             GameObject controls = SceneKit.Sprite(move, "ChangeControlsButton", "ButtonBG").gameObject.At(350f, 100f);
             controls.AddComponent<BoxCollider>();
             controls.AddComponent<UIButtonScale>();

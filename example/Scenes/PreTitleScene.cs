@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The splash: the logo with PreTitleScript, which grows it in and, when its timer ends, loads TitleScreen.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The title screen: the TitleScreen component with its moving backgrounds, title sprites, walking hero and dinosaur;

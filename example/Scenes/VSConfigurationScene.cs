@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BlockLegendsStart
+namespace BlockLegendsExample
 {
     /// <summary>
     /// The CustomizationScreenVS scene: "VSConfigurationGroup" with VSConfigurationController, its three match buttons

@@ -1,5 +1,5 @@
 using System.Linq;
-using BlockLegendsStart;
+using BlockLegendsExample;
 using UnityEngine;
 using Xunit;
 

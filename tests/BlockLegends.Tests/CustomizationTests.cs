@@ -1,5 +1,5 @@
 using System;
-using BlockLegendsStart;
+using BlockLegendsExample;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;

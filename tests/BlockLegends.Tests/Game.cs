@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using BlockLegendsStart;
+using BlockLegendsExample;
 using UnityEngine;
 using Xunit;
 

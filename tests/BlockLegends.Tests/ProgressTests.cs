@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using BlockLegendsStart;
+using BlockLegendsExample;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;

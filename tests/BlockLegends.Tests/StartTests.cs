@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using BlockLegendsStart;
+using BlockLegendsExample;
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-using BlockLegendsStart;
+using BlockLegendsExample;
 using UnityEngine;
 using Xunit;
 

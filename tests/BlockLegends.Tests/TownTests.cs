@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BlockLegendsStart;
+using BlockLegendsExample;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
