@@ -175,7 +175,7 @@ public class EnvironmentUIController : MonoBehaviour
 
         SetEnvironment((EnvironmentType)environmentIndex);
         Player.GetInstance().mScore.regionsReached.Add(environmentIndex);
-        Player.GetInstance().mScore.score += 500;
+        Player.GetInstance().mScore.score += Player.kRegionScoreModifier;
 	}
 
 	public void SetEnvironment(EnvironmentType inEnvironmentType)

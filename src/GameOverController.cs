@@ -172,18 +172,18 @@ public class GameOverController : MonoBehaviour
                     if (Enemy.GetInstance().mEnemyData != null)
                     {
 	                    GameObject deathMessageObject = mPageGroups[mCurrentPageIndex].transform.Find("DeathMessage").gameObject;
-	                    GameObject mosnterScaleObject = mPageGroups[mCurrentPageIndex].transform.Find("MonsterScale").GetChild(0).gameObject;
+	                    GameObject monsterScaleObject = mPageGroups[mCurrentPageIndex].transform.Find("MonsterScale").GetChild(0).gameObject;
 	
 	                    if (Enemy.GetInstance().mbIsBoss)
 	                    {
 	                        string bossHeadTexture = Enemy.GetInstance().mEnemyData.mTextureName + "Head";
 	
-	                        mosnterScaleObject.GetComponent<UISprite>().atlas = (UnityEngine.Resources.Load(Enemy.GetInstance().mEnemyData.mTextureName + "a") as GameObject).GetComponent<UIAtlas>();
-	                        mosnterScaleObject.GetComponent<UISprite>().spriteName = bossHeadTexture;
+	                        monsterScaleObject.GetComponent<UISprite>().atlas = (UnityEngine.Resources.Load(Enemy.GetInstance().mEnemyData.mTextureName + "a") as GameObject).GetComponent<UIAtlas>();
+	                        monsterScaleObject.GetComponent<UISprite>().spriteName = bossHeadTexture;
 	                    }
 	                    else
 	                    {
-	                        mosnterScaleObject.GetComponent<UISprite>().spriteName = Enemy.GetInstance().mEnemyData.mTextureName;
+	                        monsterScaleObject.GetComponent<UISprite>().spriteName = Enemy.GetInstance().mEnemyData.mTextureName;
 	                    }
 
 	                    string deathMessage = localizationManager.GetStringForKey("GAMEOVERDEATH_TEXT");
@@ -230,7 +230,7 @@ public class GameOverController : MonoBehaviour
 
                         GameObject regionScore = mPageGroups[mCurrentPageIndex].transform.Find("Score").gameObject;
                         string scoreRegions = localizationManager.GetStringForKey("REGIONSCORE_TEXT");
-                        scoreRegions = string.Format(scoreRegions, (Player.GetInstance().mScore.regionsReached.Count - 1) * 500);
+                        scoreRegions = string.Format(scoreRegions, (Player.GetInstance().mScore.regionsReached.Count - 1) * Player.kRegionScoreModifier);
                         regionScore.GetComponent<UILabel>().text = scoreRegions;
                     }
                 }
@@ -433,10 +433,10 @@ public class GameOverController : MonoBehaviour
         Score scoreRef = Player.GetInstance().mScore;
 
         mKillsText.GetComponent<UILabel>().text = "+" + scoreRef.killScore.ToString();
-        mStagesText.GetComponent<UILabel>().text = "+" + ((scoreRef.regionsReached.Count - 1) * 500).ToString();
+        mStagesText.GetComponent<UILabel>().text = "+" + ((scoreRef.regionsReached.Count - 1) * Player.kRegionScoreModifier).ToString();
         mTreasureText.GetComponent<UILabel>().text = "+" + (scoreRef.teasureScore + scoreRef.goldScore).ToString();
 
-        int remainderScore = scoreRef.score - (scoreRef.killScore + ((scoreRef.regionsReached.Count - 1) * 500) + (scoreRef.teasureScore + scoreRef.goldScore));
+        int remainderScore = scoreRef.score - (scoreRef.killScore + ((scoreRef.regionsReached.Count - 1) * Player.kRegionScoreModifier) + (scoreRef.teasureScore + scoreRef.goldScore));
 
         mTilesText.GetComponent<UILabel>().text = "+" + remainderScore.ToString();
 

@@ -150,17 +150,17 @@ public class UseableItem : Item {
 			go5.GetComponent<BuffEffect>().mBuffType = "AGI";
 			
 			go5.GetComponent<ItemEffect>().mCallback = () => {
-				int buffAmufn = Int32.Parse(mParameters[1]);
+				int buffAmount = Int32.Parse(mParameters[1]);
 				int numTurns = Int32.Parse (mParameters[2]);
 				
 				StatusEffect se = new StatusEffect();
-				se.mAGImod = buffAmufn;
+				se.mAGImod = buffAmount;
 				se.mTurns = numTurns;
 				
 				Player.GetInstance().AddStatusEffect(se);
 				
 				se = new StatusEffect();
-				se.mSTRmod = buffAmufn;
+				se.mSTRmod = buffAmount;
 				se.mTurns = numTurns;
 				
 				Player.GetInstance().AddStatusEffect(se);
@@ -175,11 +175,11 @@ public class UseableItem : Item {
 			
 			
 			go6.GetComponent<ItemEffect>().mCallback = () => {
-				int buffAmufn = Int32.Parse (mParameters[1]);
+				int buffAmount = Int32.Parse (mParameters[1]);
 				int numTurns = Int32.Parse (mParameters[2]);
 				
 				StatusEffect se = new StatusEffect();
-				se.mSTRmod = buffAmufn;
+				se.mSTRmod = buffAmount;
 				se.mTurns = numTurns;
 				if (mParameters.Count > 3 && mParameters[3].Equals("DebuffAfter")) {
 					se.mDebuffAfter = true;
@@ -196,11 +196,11 @@ public class UseableItem : Item {
 			go7.GetComponent<BuffEffect>().mBuffType = "INT";
 			
 			go7.GetComponent<ItemEffect>().mCallback = () => {
-				int buffAmufn = Int32.Parse(mParameters[1]);
+				int buffAmount = Int32.Parse(mParameters[1]);
 				int numTurns = Int32.Parse (mParameters[2]);
 				
 				StatusEffect se = new StatusEffect();
-				se.mMAGmod = buffAmufn;
+				se.mMAGmod = buffAmount;
 				se.mTurns = numTurns;
 				
 				Player.GetInstance().AddStatusEffect(se);
@@ -214,11 +214,11 @@ public class UseableItem : Item {
 			go8.GetComponent<BuffEffect>().mBuffType = "VIT";
 			
 			go8.GetComponent<ItemEffect>().mCallback = () => {
-				int buffAmufn = Int32.Parse(mParameters[1]);
+				int buffAmount = Int32.Parse(mParameters[1]);
 				int numTurns = Int32.Parse (mParameters[2]);
 				
 				StatusEffect se = new StatusEffect();
-				se.mVITmod = buffAmufn;
+				se.mVITmod = buffAmount;
 				se.mTurns = numTurns;
 				
 				Player.GetInstance().AddStatusEffect(se);
