@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's player loop (the Unity engine can't be had here), plus the small driver that the start
 // (example/) and the tests use and that Unity's own surface doesn't have: scenes by build order with a builder each,
 // prefabs registered as resources, stepping frames, key presses, touches, IMGUI button presses and typing, a reset between
-// tests, and the record of what a run did (logs, exceptions thrown in callbacks, addresses opened, clips played).
+// tests, and the record of what a run did (exceptions thrown in callbacks, addresses opened, clips played; logs go to Output).
 // A frame: Start for new components, Update, coroutines, LateUpdate, OnGUI, then deferred destroys and a pending scene load.
 using System;
 using System.Collections;
